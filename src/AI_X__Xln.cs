@@ -308,7 +308,7 @@ public class AI_X连弩Xln : MonoBehaviour
             return false;
         }
 
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.空气 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             结果 = true;
         }

@@ -124,7 +124,7 @@ public class AI_刺蛇Cs : MonoBehaviour
         {
             // Later branches override earlier ones, so the order matters: a target sets the chase
             // direction, and hold mode forces a return to its post.
-            if (Data.单位行动模式 == 单位属性_行动模式.自动 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_jz") { 移动方向 = new Vector2(Data.前进方向, 0).normalized; Data.当前动画 = "walk"; }
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_jz") { 移动方向 = new Vector2(Data.前进方向, 0).normalized; Data.当前动画 = "walk"; }
             // This unit stops walking at bare 攻击范围 and does not add the target's collider size,
             // unlike the attack trigger check.
             if (Data.单位行动模式 != 单位属性_行动模式.坚守 && Data.当前目标 != null) { 移动方向 = (Data.当前目标.transform.position - transform.position).normalized; if (Vector2.Distance(transform.position, Data.当前目标.transform.position) > 攻击范围 && Data.当前动画 != "attack" && Data.当前动画 != "attack_jz") { Data.当前动画 = "walk"; } }

@@ -140,7 +140,7 @@ public class AI_巨像Jx : MonoBehaviour
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
             //待机移动设置
-            if (Data.单位行动模式 == 单位属性_行动模式.主动)
+            if (Data.单位行动模式 == 单位属性_行动模式.前进)
             {
                 if (Data.当前目标 == null)
                 {

@@ -120,7 +120,7 @@ public class AI_狼尸Ls : MonoBehaviour
         Data.Data_Rig.drag = Data.质量 * 0.5f;
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.默认_右 &&  Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 &&  Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 if (Data.当前动画 != "walk" && Data.当前动画 != "run")
@@ -349,7 +349,7 @@ public class AI_狼尸Ls : MonoBehaviour
         {
             return false;
         }
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.默认 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             返回 = true;
         }
@@ -455,7 +455,7 @@ public class AI_狼尸Ls : MonoBehaviour
         {
             return false;
         }
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.默认 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             返回 = true;
         }
@@ -511,7 +511,7 @@ public class AI_狼尸Ls : MonoBehaviour
         {
             return false;
         }
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.默认 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             返回 = true;
         }

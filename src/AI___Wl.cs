@@ -156,7 +156,7 @@ public class AI_亡灵Wl : MonoBehaviour
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
             //准备移动
-            if (Data.单位行动模式 == 单位属性_行动模式.自由)//自由行动，判断有无目标再判断当前动画
+            if (Data.单位行动模式 == 单位属性_行动模式.前进)//自由行动，判断有无目标再判断当前动画
             {
                 if (Data.当前目标 == null)//如果当前没有目标，默认前进
                 {
@@ -360,7 +360,7 @@ public class AI_亡灵Wl : MonoBehaviour
         }
 
         // 飞行 units are also valid targets here, not just 空气 and 漂浮.
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.空气 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
         {
             结果 = true;
         }

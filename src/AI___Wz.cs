@@ -137,7 +137,7 @@ public class AI_王子Wz : MonoBehaviour
         Data.Data_Rig.drag = Data.质量 * 0.5f;
         if ((Data.当前动画 != "hit") && (Data.当前动画 != "bighit"))//未被击中
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.自由)//自动向前行动
+            if (Data.单位行动模式 == 单位属性_行动模式.前进)//自动向前行动
             {
                 if (Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
                 {
@@ -380,7 +380,7 @@ public class AI_王子Wz : MonoBehaviour
         }
 
         //3.如果目标是地面单位
-        if ((data.单位碰撞类型 == 单位属性_碰撞类型.无) || (data.单位碰撞类型 == 单位属性_碰撞类型.漂浮))
+        if ((data.单位碰撞类型 == 单位属性_碰撞类型.地面) || (data.单位碰撞类型 == 单位属性_碰撞类型.漂浮))
         {
             有效 = true;
         }
@@ -468,7 +468,7 @@ public class AI_王子Wz : MonoBehaviour
         }
 
         //3.如果目标是地面单位
-        if ((data.单位碰撞类型 == 单位属性_碰撞类型.无) || (data.单位碰撞类型 == 单位属性_碰撞类型.漂浮))
+        if ((data.单位碰撞类型 == 单位属性_碰撞类型.地面) || (data.单位碰撞类型 == 单位属性_碰撞类型.漂浮))
         {
             有效 = true;
         }

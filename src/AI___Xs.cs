@@ -152,7 +152,7 @@ public class AI_橡树Xs : MonoBehaviour
         // "_dk" variant.
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit" && 播放动画 != "hit_dk" && 播放动画 != "bighit_dk")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.自由 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_dk" && Data.当前动画 != "dk")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_dk" && Data.当前动画 != "dk")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 // A rooted tree never enters "walk", so it only turns and attacks in place.

@@ -140,7 +140,7 @@ public class AI_蟑螂Zl : MonoBehaviour {
         //受打时，无法操作
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit") {
             //单位朝向
-            if (Data.单位行动模式 == 单位属性_行动模式.进攻 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_jz") {
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_jz") {
                 // Attack and bite clips are never interrupted by a new walk order. This ensures
                 // their frame events still fire and reset the cooldown.
                 移动方向 = new Vector2(Data.前进方向, 0.0f).normalized;
@@ -293,7 +293,7 @@ public class AI_蟑螂Zl : MonoBehaviour {
         //阵营判断
         if (data.阵营 != Data.阵营 || Data.状态_迷惑 > 0) { if (data != Data) { temp = true; } else { return false; } } else { return false; }
         //碰撞框判断
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.可碰撞 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) { temp = true; } else { return false; }
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) { temp = true; } else { return false; }
         //检测范围判定
         if (Vector2.Distance(transform.position, data.transform.position) < Data.视野 + data.x碰撞体积) {
             // A new candidate replaces the current target only if the unit is more than 1 unit

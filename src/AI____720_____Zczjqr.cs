@@ -142,7 +142,7 @@ public class AI_斩草者720僵尸机器人Zczjqr : MonoBehaviour
 		{
 			// Each mode block below skips units mid-attack, so an attack animation is never
 			// replaced by walk or stand before its END event.
-			if (this.Data.单位行动模式 == 单位属性_行动模式.默认 && this.Data.当前目标 == null && this.Data.当前动画 != "attack_jz" && this.Data.当前动画 != "attack_hq" && this.Data.当前动画 != "attack_qt" && this.Data.当前动画 != "attack_bd" && this.Data.当前动画 != "attack_zh")
+			if (this.Data.单位行动模式 == 单位属性_行动模式.前进 && this.Data.当前目标 == null && this.Data.当前动画 != "attack_jz" && this.Data.当前动画 != "attack_hq" && this.Data.当前动画 != "attack_qt" && this.Data.当前动画 != "attack_bd" && this.Data.当前动画 != "attack_zh")
 			{
 				this.移动方向 = new Vector2(this.Data.前进方向, 0f).normalized;
 				this.Data.当前动画 = "walk";

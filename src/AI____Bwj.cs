@@ -142,7 +142,7 @@ public class AI_霸王蕉Bwj : MonoBehaviour
         // HIT_END sets it back to stand.
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.主动出击 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 if (Data.当前动画 != "walk")
@@ -356,7 +356,7 @@ public class AI_霸王蕉Bwj : MonoBehaviour
         {
             return false;
         }
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.实体 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             i = true;
         }
@@ -429,7 +429,7 @@ public class AI_霸王蕉Bwj : MonoBehaviour
         {
             return false;
         }
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.实体 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             i = true;
         }

@@ -148,7 +148,7 @@ public class AI_火枪手Hqs : MonoBehaviour
         // resets the state to "stand".
         if ((Data.当前动画 != "hit") && (Data.当前动画 != "bighit"))//未被击中
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.自由)//自动向前行动
+            if (Data.单位行动模式 == 单位属性_行动模式.前进)//自动向前行动
             {
                 if (Data.当前目标 == null && Data.当前动画 != "attack")
                 {
@@ -354,7 +354,7 @@ public class AI_火枪手Hqs : MonoBehaviour
         }
 
         //3.如果目标是地面单位
-        if ((data.单位碰撞类型 == 单位属性_碰撞类型.无) || (data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) || (data.单位碰撞类型 == 单位属性_碰撞类型.飞行))
+        if ((data.单位碰撞类型 == 单位属性_碰撞类型.地面) || (data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) || (data.单位碰撞类型 == 单位属性_碰撞类型.飞行))
         {
             有效 = true;
         }

@@ -105,7 +105,7 @@ public class AI_劫掠者Jlz : MonoBehaviour
         Data.Data_Rig.drag = Data.质量 * 0.5f;
         if ( Data.当前动画!="hit" && Data.当前动画!="bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.自动 && Data.当前目标 == null && Data.当前动画!="attack") { 移动方向 = new Vector2(Data.前进方向, 0).normalized; Data.当前动画 = "walk"; }
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画!="attack") { 移动方向 = new Vector2(Data.前进方向, 0).normalized; Data.当前动画 = "walk"; }
             // Stops walking at attack range plus the target's collider size, which matches the
             // attack trigger below.
             if (Data.单位行动模式!=单位属性_行动模式.坚守 && Data.当前目标 != null) { 移动方向 = (Data.当前目标.transform.position - transform.position).normalized; if (Vector2.Distance(transform.position, Data.当前目标.transform.position) > 攻击范围 + Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积&& Data.当前动画 != "attack") { Data.当前动画 = "walk"; } }

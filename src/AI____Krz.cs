@@ -160,7 +160,7 @@ public class AI_狂热者Krz : MonoBehaviour
                     }
                 }
             }
-            if (Data.单位行动模式 == 单位属性_行动模式.自主)
+            if (Data.单位行动模式 == 单位属性_行动模式.前进)
             {
                 if (Data.当前目标 == null)
                 {

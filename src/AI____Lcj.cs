@@ -92,7 +92,7 @@ public class AI_利齿荚Lcj : MonoBehaviour
 
             // Attack, attack_zj and spell are never interrupted by movement. Only hit and bighit,
             // plus the events that end each clip, change them.
-            if (Data.单位行动模式 == 单位属性_行动模式.进攻 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_zj" && Data.当前动画 != "spell")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_zj" && Data.当前动画 != "spell")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";

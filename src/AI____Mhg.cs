@@ -180,7 +180,7 @@ public class AI_迷糊菇Mhg : MonoBehaviour
 		{
 			return false;
 		}
-		if (data.单位碰撞类型 == 单位属性_碰撞类型.基础 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
 		{
 			flag = true;
 		}

@@ -106,7 +106,7 @@ public class AI_小豆丁Xdd : MonoBehaviour {
 		if (Data.当前动画 != "hit" && Data.当前动画 != "bighit") {
 			// While attacking, the unit keeps its current animation instead of being switched back
 			// to walk.
-			if (Data.单位行动模式 == 单位属性_行动模式.移动 && Data.当前目标 == null && Data.当前动画 != "attack") {
+			if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack") {
 				移动方向 = new Vector2(Data.前进方向,0f).normalized;
 				Data.当前动画 = "walk";
 			}
@@ -221,7 +221,7 @@ public class AI_小豆丁Xdd : MonoBehaviour {
 				return false;
 			}
 		}
-		if (data.单位碰撞类型 == 单位属性_碰撞类型.常规 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
 			tf = true;
 		} else {
 			return false;

@@ -94,7 +94,7 @@ public class AI_幽灵椒Ylj : MonoBehaviour {
 		Data.Data_Rig.mass = Data.质量;
 		Data.Data_Rig.drag = Data.质量 * 0.5f;
 		if (Data.当前动画 != "hit" && Data.当前动画 != "bighit") {
-			if (Data.单位行动模式 == 单位属性_行动模式.移动 && Data.当前目标 == null) {
+			if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null) {
 				移动方向 = new Vector2(Data.前进方向,0f).normalized;
 				Data.当前动画 = "walk";
 			}
@@ -220,7 +220,7 @@ public class AI_幽灵椒Ylj : MonoBehaviour {
 				return false;
 			}
 		}
-		if (data.单位碰撞类型 == 单位属性_碰撞类型.常规 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
 			tf = true;
 		} else {
 			return false;
@@ -276,7 +276,7 @@ public class AI_幽灵椒Ylj : MonoBehaviour {
 				return false;
 			}
 		}
-		if (data.单位碰撞类型 == 单位属性_碰撞类型.常规 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
 			tf = true;
 		} else {
 			return false;
@@ -305,7 +305,7 @@ public class AI_幽灵椒Ylj : MonoBehaviour {
 				return false;
 			}
 		}
-		if (data.单位碰撞类型 == 单位属性_碰撞类型.常规 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮) {
 			tf = true;
 		} else {
 			return false;

@@ -173,7 +173,7 @@ public class AI_执政官Zzg : MonoBehaviour
             }
 
             //进攻模式 & 无目标行为
-            if (Data.单位行动模式 == 单位属性_行动模式.进攻 && Data.当前目标 == null && Data.当前动画 != "attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;//向无目标时的方向行进
                 Data.当前动画 = "walk";//播放步行
@@ -276,7 +276,7 @@ public class AI_执政官Zzg : MonoBehaviour
 
             // Aim is measured from a point one unit ahead in the facing direction, where the
             // strike visual spawns.
-            攻击方向 = (Data.当前目标.transform.position - new Vector2(transform.position.x + Data.显示方向 * 1, transform.position.y)).normalized;
+            攻击方向 = ((Vector2)Data.当前目标.transform.position - new Vector2(transform.position.x + Data.显示方向 * 1, transform.position.y)).normalized;
             //目标点赋值
             目标位置 = Data.当前目标.transform.position;
             目标高度 = Data.当前目标.GetComponent<Data_单位主属性Dw>().高度;
@@ -363,7 +363,7 @@ public class AI_执政官Zzg : MonoBehaviour
         }
 
         //攻击目标类型判断
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.近战 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
         {
             通过 = true;
         }
@@ -452,7 +452,7 @@ public class AI_执政官Zzg : MonoBehaviour
         }
 
         //攻击目标类型判断
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.近战 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
         {
             通过 = true;
         }

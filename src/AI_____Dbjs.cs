@@ -143,7 +143,7 @@ public class AI_读报僵尸Dbjs : MonoBehaviour
         {
             // Mode checks skip "fn", so the paper-dropping clip finishes before the unit moves;
             // its FN frame event returns it to stand.
-            if (Data.单位行动模式 == 单位属性_行动模式.平常 && Data.当前目标 == null && Data.当前动画 != "fn")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "fn")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 // The rushing walk is never downgraded to a plain walk while wandering.

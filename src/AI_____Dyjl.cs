@@ -123,7 +123,7 @@ public class AI_独眼巨鹿Dyjl : MonoBehaviour
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
 
-            if (Data.单位行动模式 == 单位属性_行动模式.自主)
+            if (Data.单位行动模式 == 单位属性_行动模式.前进)
             {
                 if (Data.当前目标 == null)
                 {

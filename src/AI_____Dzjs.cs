@@ -266,7 +266,7 @@ public class AI_盗贼僵尸Dzjs : MonoBehaviour
         {
             return false;
         }
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.固体 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             结果 = true;
         }

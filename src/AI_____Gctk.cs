@@ -159,7 +159,7 @@ public class AI_攻城坦克Gctk : MonoBehaviour
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
             //检测目标中自动前进
-            if (Data.单位行动模式 == 单位属性_行动模式.检测目标 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_qd" && Data.当前动画 != "qd" && Data.当前动画 != "sq")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_qd" && Data.当前动画 != "qd" && Data.当前动画 != "sq")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 if (Data.当前动画 != "stand_qd") { Data.当前动画 = "walk"; }

@@ -148,7 +148,7 @@ public class AI_黑暗王子Hawz : MonoBehaviour
         {
             // Hit and bighit animations freeze steering; an attack in progress keeps its current
             // direction.
-            if (Data.单位行动模式 == 单位属性_行动模式.攻击移动 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0f).normalized;
                 if (Data.当前动画 != "walk" && Data.当前动画 != "run")

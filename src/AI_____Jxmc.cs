@@ -165,7 +165,7 @@ public class AI_机械毛虫Jxmc : MonoBehaviour
         // to "stand".
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.推进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_sj")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "attack_sj")
             {
                 //没有目标前进
                 移动方向 = new Vector2(Data.前进方向, 0f).normalized;

@@ -174,7 +174,7 @@ public class AI_皮卡超人Pkcr : MonoBehaviour
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
             //游荡行动
-            if (Data.单位行动模式 == 单位属性_行动模式.游荡 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "redy")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "redy")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";

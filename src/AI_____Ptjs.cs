@@ -158,7 +158,7 @@ public class AI_普通僵尸Ptjs : MonoBehaviour
         // Hit and bighit stun: no movement choice is made until HIT_END returns the unit to stand.
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.无 && Data.当前目标 == null && Data.当前动画 != "attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0f).normalized;
                 Data.当前动画 = "walk";

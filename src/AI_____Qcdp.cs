@@ -260,7 +260,7 @@ public class AI_芹菜大炮Qcdp : MonoBehaviour
             return false;
         }
         // Only non-colliding, floating or flying units qualify; ground units are ignored.
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.不碰撞
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面
             || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮
             || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)//是空中单位
         {

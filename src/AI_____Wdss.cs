@@ -261,7 +261,7 @@ public class AI_豌豆射手Wdss : MonoBehaviour
 		{
 			return false;
 		}
-		if (data.单位碰撞类型 == 单位属性_碰撞类型.基础 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
 		{
 			flag = true;
 		}

@@ -90,7 +90,7 @@ public class AI_乌沙比特Wsbt : MonoBehaviour
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
             //保证士兵恶魔始终有一个移动方向
-            if (Data.单位行动模式 == 单位属性_行动模式.进攻 && Data.当前目标 == null && Data.当前动画 != "attack")//进攻
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack")//进攻
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;//这个影响方向是左/右
                 Data.当前动画 = "walk";//这个影响动作

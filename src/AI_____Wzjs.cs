@@ -136,7 +136,7 @@ public class AI_舞者僵尸Wzjs : MonoBehaviour
         // While flinching, no state is chosen and no force applied, so knockback plays out.
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.平常 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "redy")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "redy")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";

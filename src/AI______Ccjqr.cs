@@ -123,7 +123,7 @@ public class AI_吵吵机器人Ccjqr : MonoBehaviour
         // units keep a similar walking speed instead of slowing down.
         Data.Data_Rig.drag = Data.质量 * 0.5f;
 
-        if (Data.单位行动模式 == 单位属性_行动模式.主动)
+        if (Data.单位行动模式 == 单位属性_行动模式.前进)
         {
             if (Data.当前目标 == null)
             {

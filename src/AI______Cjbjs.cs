@@ -156,7 +156,7 @@ public class AI_长戟兵僵尸Cjbjs : MonoBehaviour
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
             //基础行动方式
-            if (Data.单位行动模式 == 单位属性_行动模式.待机 && Data.当前目标 == null && Data.当前动画 != "attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";
@@ -341,7 +341,7 @@ public class AI_长戟兵僵尸Cjbjs : MonoBehaviour
             return false;
         }
 
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.陆地 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             索敌成功 = true;
         }

@@ -137,7 +137,7 @@ public class AI_迪斯科僵尸Dskjs : MonoBehaviour
         {
             // The movement-mode branches run in order and a later one overwrites an earlier one.
             // "attack" and "spell" are never interrupted by movement.
-            if (Data.单位行动模式 == 单位属性_行动模式.自由行动 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "spell")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "spell")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";

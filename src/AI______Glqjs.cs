@@ -136,7 +136,7 @@ public class AI_橄榄球僵尸Glqjs : MonoBehaviour
         Data.Data_Rig.drag = Data.质量 * 0.5f;
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.无 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0f).normalized;
                 if (Data.当前动画 != "walk")

@@ -129,7 +129,7 @@ public class AI_野蛮人精锐Ymrjr : MonoBehaviour
         Data.Data_Rig.drag = Data.质量 * 0.5f;
         if ((Data.当前动画 != "hit") && (Data.当前动画 != "bighit"))
         {
-            if ((Data.单位行动模式 == 单位属性_行动模式.游荡) && (Data.当前目标 == null) && (Data.当前动画 != "attack"))
+            if ((Data.单位行动模式 == 单位属性_行动模式.前进) && (Data.当前目标 == null) && (Data.当前动画 != "attack"))
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";

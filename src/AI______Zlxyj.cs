@@ -164,7 +164,7 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 		bool flag = this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit" && this.Data.当前动画 != "redy";
 		if (flag)
 		{
-			bool flag2 = this.Data.单位行动模式 == 单位属性_行动模式.自动 && this.Data.当前目标 == null;
+			bool flag2 = this.Data.单位行动模式 == 单位属性_行动模式.前进 && this.Data.当前目标 == null;
 			if (flag2)
 			{
 				this.移动方向 = new Vector2(this.Data.前进方向, 0f).normalized;
@@ -348,7 +348,7 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 			return false;
 		}
 		result = true;
-		bool flag4 = data.单位碰撞类型 == 单位属性_碰撞类型.普通碰撞 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行;
+		bool flag4 = data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行;
 		if (flag4)
 		{
 			result = true;

@@ -111,7 +111,7 @@ public class AI_僵尸路障机甲Jslzjj : MonoBehaviour
 		if (Data.当前动画 != "hit" && Data.当前动画 != "bighit") {
 			// In full-autonomy mode the unit keeps walking forward even while it has a target,
 			// unless it is attacking.
-			if (Data.单位行动模式 == 单位属性_行动模式.完全自主 && Data.当前动画 != "attack") {
+			if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前动画 != "attack") {
 				移动方向 = new Vector2 (Data.前进方向, 0).normalized;
 				if (Data.当前动画 != "walk") {
 					Data.当前动画 = "walk";

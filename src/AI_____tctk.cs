@@ -117,7 +117,7 @@ public class AI_铁锤坦克Tctk : MonoBehaviour
 
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {   //有目标时的行为
-            if (Data.单位行动模式 == 单位属性_行动模式.进攻 && Data.当前目标 == null && Data.当前动画 != "attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack")
             {   //自动进攻模式
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";

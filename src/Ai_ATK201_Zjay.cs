@@ -179,7 +179,7 @@ public class AI_喷火器僵尸Phqjs : MonoBehaviour
         // During hit reactions no steering happens, leaving knockback to the rigidbody alone.
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            if (Data.单位行动模式 == 单位属性_行动模式.自由活动 && Data.当前目标 == null)
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null)
             {
                 移动方向 = new Vector2(Data.前进方向, 0f).normalized;
                 Data.当前动画 = "walk";

@@ -152,7 +152,7 @@ public class AI_工程师僵尸Gcsjs : MonoBehaviour
         {
             // Movement never overrides "attack" or "spell". Those end only via their END frame
             // events or a hit reaction.
-            if (Data.单位行动模式 == 单位属性_行动模式.自由活动 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "spell")
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "spell")
             {
                 移动方向 = new Vector2(Data.前进方向, 0f).normalized;
                 Data.当前动画 = "walk";

@@ -435,7 +435,7 @@ public class AI_彼岸花Bah : MonoBehaviour
         }
 
         // This unit can target ground, floating and flying units.
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.基础 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
         {
             result = true;
         }
@@ -522,7 +522,7 @@ public class AI_彼岸花Bah : MonoBehaviour
             return false;
         }
 
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.基础 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
         {
             result = true;
         }

@@ -272,7 +272,7 @@ public class AI_拳击白菜Qjbc : MonoBehaviour
         }
 
         // This unit can target ground and floating units, but not flying ones.
-        if (data.单位碰撞类型 == 单位属性_碰撞类型.基础 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
+        if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
         {
             result = true;
         }

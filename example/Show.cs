@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
+/// that enter and die, and what the engine logs; at the end each unit's health and which side still stands.
+/// </summary>
+public class Show
+{
+    readonly Action<string> print;
+    readonly Dictionary<Data_单位主属性Dw, string> labels = new Dictionary<Data_单位主属性Dw, string>(ReferenceEqualityComparer.Instance);
+    readonly HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
+    readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+
+    public Show(Action<string> print)
+    {
+        this.print = print;
+        Engine.LogSink = (level, message) => print($"{Stamp}  [{level}] {message}");
+    }
+
+    static string Stamp => $"{Time.time,7:F2}s";
+
+    public string Label(Data_单位主属性Dw unit)
+    {
+        if (!labels.TryGetValue(unit, out string label))
+        {
+            string name = unit.gameObject.name.Replace("(Clone)", "");
+            counts[name] = counts.TryGetValue(name, out int n) ? n + 1 : 1;
+            labels[unit] = label = $"{name}#{counts[name]}";
+        }
+        return label;
+    }
+
+    /// <summary>What changed on the screen since the last call.</summary>
+    public void Frame()
+    {
+        List<Data_单位主属性Dw> units = Engine.Live<Data_单位主属性Dw>();
+        foreach (var unit in units)
+            if (seen.Add(unit) && Time.time > Engine.FrameDeltaTime * 1.5f)
+                print($"{Stamp}  {Label(unit)} enters on side {unit.阵营}");
+        foreach (var text in Engine.Live<Text伤害文字>())
+        {
+            if (!seen.Add(text)) continue;
+            Vector2 at = (Vector2)text.transform.position - new Vector2(0, 2);
+            var over = units.OrderBy(u => Vector2.Distance(u.transform.position, at)).FirstOrDefault();
+            print($"{Stamp}  {(over == null ? "?" : Label(over)),-12} shows {text.显示文字,5} in {Colour(text.颜色)}");
+        }
+        foreach (var unit in units)
+            if (unit.生命值 <= 0 && seen.Add(unit.gameObject))
+                print($"{Stamp}  {Label(unit)} dies");
+    }
+
+    static string Colour(Color c) => c.g > 0.9f ? "green (heal)" : c.r > c.b ? "orange (side 2 hurt)" : "blue (side 1 hurt)";
+
+    /// <summary>Each unit's health, and the sides that still have a living unit.</summary>
+    public void End(IEnumerable<Data_单位主属性Dw> all)
+    {
+        print("-- at the end --");
+        var living = new SortedSet<int>();
+        foreach (var unit in all)
+        {
+            bool gone = unit == null;
+            string shield = unit.护盾值_上限 > 0 ? $", shield {unit.护盾值:0.#}/{unit.护盾值_上限:0.#}" : "";
+            print($"{Label(unit),-12} side {unit.阵营}: health {unit.生命值:0.#}/{unit.生命值_上限:0.#}{shield}{(gone ? " (gone)" : "")}");
+            if (!gone && unit.生命值 > 0) living.Add(unit.阵营);
+        }
+        print(living.Count == 0 ? "no side stands" : string.Join(", ", living.Select(s => "side " + s)) + " still stands");
+    }
+
+    public IEnumerable<Data_单位主属性Dw> Known => labels.Keys;
+}
