@@ -104,7 +104,7 @@ namespace DragonBones
             }
         }
 
-        public new Animation animation => animationField ??= new Animation { owner = this };
+        public Animation animation => animationField ??= new Animation { owner = this };
 
         public void AddEventListener(string type, ListenerDelegate<EventObject> listener)
         {
