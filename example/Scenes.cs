@@ -25,7 +25,11 @@ public static class Scenes
         GameObject battle = new GameObject("战斗管理器") { tag = "战斗管理器" };
         battle.AddComponent<Data_战斗管理器Zd>().对象_伤害显示 = text;
 
-        new GameObject("画布") { tag = "UI管理器" }.AddComponent<Data_画布主属性UI>();
+        GameObject canvas = new GameObject("画布") { tag = "UI管理器" };
+        canvas.AddComponent<Data_画布主属性UI>();
+        GameObject money = new GameObject("金额");
+        money.transform.SetParent(canvas.transform);
+        money.AddComponent<Data_金额>().金额 = money.AddComponent<Text>();
     }
 
     /// <summary>The battle: the units of each side in rows of three, three apart.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
@@ -13,6 +14,7 @@ public class Show
     readonly Dictionary<Data_单位主属性Dw, string> labels = new Dictionary<Data_单位主属性Dw, string>(ReferenceEqualityComparer.Instance);
     readonly HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+    readonly Dictionary<Text, string> labelTexts = new Dictionary<Text, string>(ReferenceEqualityComparer.Instance);
 
     public Show(Action<string> print)
     {
@@ -50,6 +52,13 @@ public class Show
         foreach (var unit in units)
             if (unit.生命值 <= 0 && seen.Add(unit.gameObject))
                 print($"{Stamp}  {Label(unit)} dies");
+        foreach (var label in Engine.Live<Text>())
+        {
+            if (label.GetComponent<Text伤害文字>() != null) continue;
+            if (labelTexts.TryGetValue(label, out string was) && was == label.text) continue;
+            labelTexts[label] = label.text;
+            print($"{Stamp}  label {label.gameObject.name}: {label.text}");
+        }
     }
 
     static string Colour(Color c) => c.g > 0.9f ? "green (heal)" : c.r > c.b ? "orange (side 2 hurt)" : "blue (side 1 hurt)";
