@@ -24,8 +24,8 @@ public class AI_吵吵机器人Ccjqr : MonoBehaviour
     [System.NonSerialized] public string 播放动画;
     [System.NonSerialized] public Vector2 移动方向;
     [System.NonSerialized] public Vector2 攻击方向;
-    [System.NonSerialized] public float 移动速度;
-    [System.NonSerialized] public float 攻击间隔_上限;
+    public float 移动速度;
+    public float 攻击间隔_上限;
     [System.NonSerialized] public float 攻击间隔;
 
     private void Start()
