@@ -148,15 +148,25 @@ public class Prefabs
     }
 
     /// <summary>Sets the named fields from plain values: numbers, booleans, strings, enum names, [x, y], colours,
-    /// prefab names for GameObject fields and sound names for AudioClip fields, and lists of those.</summary>
+    /// prefab names (or the name of one of the prefab's own children) for GameObject fields and sound names for
+    /// AudioClip fields, and lists of those.</summary>
     public void Apply(object target, JsonElement values)
     {
         foreach (JsonProperty p in values.EnumerateObject())
         {
             FieldInfo f = target.GetType().GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 ?? throw new ArgumentException(target.GetType().Name + " has no field " + p.Name);
-            f.SetValue(target, Convert(p.Value, f.FieldType));
+            GameObject part = target is Component c && f.FieldType == typeof(GameObject) ? Part(c.transform, p.Value.GetString()) : null;
+            f.SetValue(target, part != null ? part : Convert(p.Value, f.FieldType));
         }
+    }
+
+    /// <summary>A child of the prefab itself, named as the field's value: a reference the prefab holds to its own part.</summary>
+    static GameObject Part(Transform t, string name)
+    {
+        for (int i = 0; i < t.childCount; i++)
+            if (t.GetChild(i).gameObject.name == name) return t.GetChild(i).gameObject;
+        return null;
     }
 
     object Convert(JsonElement v, Type t)
