@@ -119,8 +119,8 @@ public class AI_不朽者Bxz : MonoBehaviour//单位AI原型--近战（不朽者
         // Hit animations block both movement and attack until HIT_END returns the unit to stand.
         if (Data.当前动画 != "hit" && Data.当前动画 != "bighit")
         {
-            //待命 - 如果在动画不是攻击的情况下 没有目标 且 目前看起来 位在预定行军路线
-            if (Data.单位行动模式 == 单位属性_行动模式.待命 && Data.当前目标 == null && Data.当前动画 != "attack")
+            //前进 - 如果在动画不是攻击的情况下 没有目标 且 目前看起来 位在预定行军路线
+            if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack")
             {
                 移动方向 = new Vector2(Data.前进方向, 0).normalized;
                 Data.当前动画 = "walk";

@@ -596,7 +596,7 @@ public class AI_攻城坦克Gctk : MonoBehaviour
             // range plus its width, allowing for drift during the swing.
             if (Data.当前目标 != null && Data.生命值 > 0 && Vector2.Distance(transform.position, Data.当前目标.transform.position) < 攻击范围 * 1.25f + Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 && 目标判断(Data.当前目标.GetComponent<Data_单位主属性Dw>()))
             {
-                float 护甲倍率 = 1.5f;
+                float 护甲倍率 = 1f;
 
                 GameObject X = Instantiate(弹药爆炸, Data.当前目标.transform.position, Quaternion.identity);
                 X.transform.GetChild(0).transform.position += new Vector3(0, 1, 0);

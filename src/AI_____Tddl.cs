@@ -149,7 +149,7 @@ public class AI_土豆地雷Tddl : MonoBehaviour
         // state the mine is destroyed at once and no death clip plays.
         if (Data.生命值 <= 0)
         {
-            if (Data.当前动画 == "stand")
+            if (Data.当前动画 == "stand" || Data.当前动画 == "death")
             { 
                 if(Data.当前动画 != "death")
                 { 
