@@ -52,12 +52,12 @@ public class Prefabs
         arm.AddComponent<SortingGroup>();
         UnityArmatureComponent armature = arm.AddComponent<UnityArmatureComponent>();
         Clips(armature, e);
+        if (e.TryGetProperty("children", out JsonElement children))
+            foreach (JsonElement child in children.EnumerateArray()) Child(go, child);
         if (kind == "unit") Unit(go, e);
         if (kind == "projectile") Projectile(go, e);
         Component main = null;
         if (e.TryGetProperty("script", out JsonElement script)) main = go.AddComponent(Type(script.GetString()));
-        if (e.TryGetProperty("children", out JsonElement children))
-            foreach (JsonElement child in children.EnumerateArray()) Child(go, child);
         foreach (MonoBehaviour b in go.GetComponentsInChildren<MonoBehaviour>()) Wire(b, go);
         if (e.TryGetProperty("fields", out JsonElement fields)) Apply(main, fields);
         return go;

@@ -6,7 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
-/// that enter and die, and what the engine logs; at the end each unit's health and which side still stands.
+/// that enter and die, the clips units start (other than walk and stand), the effects that appear, and what the
+/// engine logs; at the end each unit's health and which side still stands.
 /// </summary>
 public class Show
 {
@@ -14,6 +15,7 @@ public class Show
     readonly Dictionary<Data_单位主属性Dw, string> labels = new Dictionary<Data_单位主属性Dw, string>(ReferenceEqualityComparer.Instance);
     readonly HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+    readonly Dictionary<Data_单位主属性Dw, DragonBones.AnimationState> lastClips = new Dictionary<Data_单位主属性Dw, DragonBones.AnimationState>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<Text, string> labelTexts = new Dictionary<Text, string>(ReferenceEqualityComparer.Instance);
 
     public Show(Action<string> print)
@@ -49,6 +51,16 @@ public class Show
             var over = units.OrderBy(u => Vector2.Distance(u.transform.position, at)).FirstOrDefault();
             print($"{Stamp}  {(over == null ? "?" : Label(over)),-12} shows {text.显示文字,5} in {Colour(text.颜色)}");
         }
+        foreach (var unit in units)
+        {
+            string clip = unit.Arm.animation.lastAnimationName;
+            if (clip != null && !clip.StartsWith("walk") && !clip.StartsWith("stand") && unit.Arm.animation.lastAnimationState != lastClips.GetValueOrDefault(unit))
+                print($"{Stamp}  {Label(unit)} plays {clip}");
+            lastClips[unit] = unit.Arm.animation.lastAnimationState;
+        }
+        foreach (var effect in Engine.Live<MonoBehaviour>().Where(b => b.GetType().Name.StartsWith("Dust")))
+            if (seen.Add(effect))
+                print($"{Stamp}  effect {effect.gameObject.name.Replace("(Clone)", "")} appears at {effect.transform.position}");
         foreach (var unit in units)
             if (unit.生命值 <= 0 && seen.Add(unit.gameObject))
                 print($"{Stamp}  {Label(unit)} dies");
