@@ -13,8 +13,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Builds prefabs from the plain data file units.json, as the editor's prefab files would hold them: a unit is a
 /// GameObject tagged 单位 with Rigidbody2D, BoxCollider2D, Data_单位主属性Dw, its AI script, child 0 the armature
-/// (UnityArmatureComponent + SortingGroup + a child with a MeshRenderer) and its health and shield bars; a
-/// projectile carries Data_投射物主属性Tsw and its Ba_ script; an effect its Dust script.
+/// (UnityArmatureComponent + SortingGroup + a child with a MeshRenderer), the data's "children" next in their order,
+/// then its health and shield bars; a projectile carries Data_投射物主属性Tsw and its Ba_ script; an effect its Dust
+/// script.
 /// </summary>
 public class Prefabs
 {
