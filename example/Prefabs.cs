@@ -13,8 +13,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Builds prefabs from the plain data file units.json, as the editor's prefab files would hold them: a unit is a
 /// GameObject tagged 单位 with Rigidbody2D, BoxCollider2D, Data_单位主属性Dw, its AI script, child 0 the armature
-/// (UnityArmatureComponent + SortingGroup + a child with a MeshRenderer) and its health and shield bars; a
-/// projectile carries Data_投射物主属性Tsw and its Ba_ script; an effect its Dust script.
+/// (UnityArmatureComponent + SortingGroup + a child with a MeshRenderer), the data's "children" next in their order,
+/// then its health and shield bars; a projectile carries Data_投射物主属性Tsw and its Ba_ script; an effect its Dust
+/// script.
 /// </summary>
 public class Prefabs
 {
@@ -52,12 +53,12 @@ public class Prefabs
         arm.AddComponent<SortingGroup>();
         UnityArmatureComponent armature = arm.AddComponent<UnityArmatureComponent>();
         Clips(armature, e);
+        if (e.TryGetProperty("children", out JsonElement children))
+            foreach (JsonElement child in children.EnumerateArray()) Child(go, child);
         if (kind == "unit") Unit(go, e);
         if (kind == "projectile") Projectile(go, e);
         Component main = null;
         if (e.TryGetProperty("script", out JsonElement script)) main = go.AddComponent(Type(script.GetString()));
-        if (e.TryGetProperty("children", out JsonElement children))
-            foreach (JsonElement child in children.EnumerateArray()) Child(go, child);
         foreach (MonoBehaviour b in go.GetComponentsInChildren<MonoBehaviour>()) Wire(b, go);
         if (e.TryGetProperty("fields", out JsonElement fields)) Apply(main, fields);
         return go;
