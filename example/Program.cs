@@ -8,6 +8,8 @@ using UnityEngine;
 /// screen shows.
 ///   dotnet run --project example -- 普通僵尸 普通僵尸 vs 豌豆射手 [--seconds 30] [--seed 1]
 /// A unit name may carry a count: 普通僵尸*3.
+///   dotnet run --project example -- --scene 摆阵|守家|战斗 [units vs units] [--seed 1] [--sounds] &lt; commands
+/// builds the named scene and plays it by the commands typed on standard input (see Player).
 /// </summary>
 public static class Program
 {
@@ -16,11 +18,15 @@ public static class Program
         Console.OutputEncoding = System.Text.Encoding.UTF8;
         float seconds = 30;
         int seed = 1;
+        string scene = null;
+        bool sounds = false;
         var sides = new List<List<string>> { new List<string>() };
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--seconds") seconds = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture);
             else if (args[i] == "--seed") seed = int.Parse(args[++i]);
+            else if (args[i] == "--scene") scene = args[++i];
+            else if (args[i] == "--sounds") sounds = true;
             else if (args[i] == "vs") sides.Add(new List<string>());
             else
             {
@@ -30,13 +36,29 @@ public static class Program
                 sides[^1].AddRange(Enumerable.Repeat(parts[0], count));
             }
         }
-        if (sides.Count != 2 || sides[0].Count == 0 || sides[1].Count == 0)
+        if (scene == null ? sides.Count != 2 || sides[0].Count == 0 || sides[1].Count == 0 : sides.Count != 1 && sides.Count != 2)
         {
-            Console.Error.WriteLine("usage: <side-1 units> vs <side-2 units> [--seconds N] [--seed N]");
+            Console.Error.WriteLine("usage: <side-1 units> vs <side-2 units> [--seconds N] [--seed N] [--sounds]");
+            Console.Error.WriteLine("       --scene 摆阵|守家|战斗 [<side-1 units> vs <side-2 units>] [--seed N] [--sounds] < commands");
             return 2;
         }
 
-        var show = new Show(Console.WriteLine);
+        var show = new Show(Console.WriteLine) { Sounds = sounds };
+        if (scene != null)
+        {
+            if (sides.Count == 2) (Scenes.Side1, Scenes.Side2) = (sides[0], sides[1]);
+            Scenes.Load(scene, seed);
+            var player = new Player(show);
+            player.Pass(Engine.FrameDeltaTime);
+            show.Screen();
+            for (string line; !Engine.QuitRequested && (line = Console.ReadLine()) != null;)
+            {
+                Console.WriteLine("> " + line);
+                if (!player.Do(line)) Console.WriteLine("  commands: wait [N] | press 开始战斗|初始化|退出游戏 | press 加载场景 NAME | axis Horizontal|Vertical V | mouse X Y | hold | release | screen");
+            }
+            show.End(show.Known.ToList());
+            return 0;
+        }
         List<GameObject> units = Scenes.Battle(sides[0], sides[1], seed);
         foreach (GameObject unit in units)
             Console.WriteLine($"{show.Label(unit.GetComponent<Data_单位主属性Dw>())} on side {unit.GetComponent<Data_单位主属性Dw>().阵营} at {unit.transform.position}");

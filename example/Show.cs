@@ -6,7 +6,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
-/// that enter and die, and what the engine logs; at the end each unit's health and which side still stands.
+/// that enter and die, UI labels as their text changes, the canvas's panels and buttons as they open or go, the
+/// sounds that play (if asked) and what the engine logs; on request the whole screen; at the end each unit's health
+/// and which side still stands.
 /// </summary>
 public class Show
 {
@@ -15,6 +17,11 @@ public class Show
     readonly HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<string, int> counts = new Dictionary<string, int>();
     readonly Dictionary<Text, string> labelTexts = new Dictionary<Text, string>(ReferenceEqualityComparer.Instance);
+    GameObject canvas;
+    HashSet<string> panels = new HashSet<string>();
+    int played;
+    /// <summary>Print each sound that plays through 输出_音效.</summary>
+    public bool Sounds;
 
     public Show(Action<string> print)
     {
@@ -55,10 +62,45 @@ public class Show
         foreach (var label in Engine.Live<Text>())
         {
             if (label.GetComponent<Text伤害文字>() != null) continue;
-            if (labelTexts.TryGetValue(label, out string was) && was == label.text) continue;
+            if (labelTexts.TryGetValue(label, out string was) ? was == label.text : label.text == "") continue;
             labelTexts[label] = label.text;
             print($"{Stamp}  label {label.gameObject.name}: {label.text}");
         }
+        GameObject now = GameObject.FindWithTag("UI管理器");
+        var open = Panels(now);
+        if (now == canvas)
+        {
+            foreach (string p in open.Except(panels)) print($"{Stamp}  {p} opens");
+            foreach (string p in panels.Except(open)) print($"{Stamp}  {p} gone");
+        }
+        (canvas, panels) = (now, open);
+        if (played > Engine.Played.Count) played = 0;
+        for (; played < Engine.Played.Count; played++)
+            if (Sounds)
+            {
+                AudioClip clip = Engine.Played[played];
+                print($"{Stamp}  plays {clip.name} ({Engine.Live<AudioSource>().Count(a => a.clip == clip)} playing)");
+            }
+    }
+
+    /// <summary>The canvas's children that are shown, other than labels.</summary>
+    static HashSet<string> Panels(GameObject canvas) => canvas == null ? new HashSet<string>() :
+        canvas.GetComponentsInChildren<Transform>().Where(t => t.parent == canvas.transform && t.gameObject.activeInHierarchy
+            && t.GetComponent<Text>() == null).Select(t => t.name).ToHashSet();
+
+    public void Note(string message) => print($"{Stamp}  {message}");
+
+    /// <summary>All the screen shows now: the labels, the panels and buttons, the game speed, the camera and each
+    /// unit's health and place.</summary>
+    public void Screen()
+    {
+        GameObject ui = GameObject.FindWithTag("UI管理器");
+        GameObject battle = GameObject.FindWithTag("战斗管理器");
+        var texts = Engine.Live<Text>().Where(t => t.GetComponent<Text伤害文字>() == null).Select(t => $"{t.gameObject.name} {t.text}");
+        print($"{Stamp}  screen {Application.loadedLevelName}: {string.Join(" | ", texts)}; showing {string.Join(", ", Panels(ui))}"
+            + $"; game speed {battle?.GetComponent<Data_战斗管理器Zd>().TIME游戏速度}; camera at {(Vector2)(Camera.main?.transform.position ?? Vector3.zero)}");
+        foreach (var unit in Engine.Live<Data_单位主属性Dw>())
+            print($"{"",9}{Label(unit),-12} side {unit.阵营}: health {unit.生命值:0.#}/{unit.生命值_上限:0.#} at {(Vector2)unit.transform.position}");
     }
 
     static string Colour(Color c) => c.g > 0.9f ? "green (heal)" : c.r > c.b ? "orange (side 2 hurt)" : "blue (side 1 hurt)";

@@ -181,7 +181,10 @@ namespace UnityEngine
             if (PendingScene != null)
             {
                 string name = PendingScene;
-                foreach (var g in objects.Where(g => !InPrefab(g) && g.transform.parent == null).ToList()) DestroyNow(g);
+                var scene = objects.Where(g => !InPrefab(g) && g.transform.parent == null).ToList();
+                // The scene goes as a whole: every script hears OnDestroy while the others can still be found.
+                foreach (var b in scene.SelectMany(g => g.GetComponentsInChildren<MonoBehaviour>()).Where(b => b.awoken).ToList()) { b.awoken = false; Send(b, "OnDestroy"); }
+                foreach (var g in scene) DestroyNow(g);
                 PendingScene = null;
                 SceneName = name;
                 SceneBuilder?.Invoke(name);
