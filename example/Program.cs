@@ -46,8 +46,7 @@ public static class Program
         var show = new Show(Console.WriteLine) { Sounds = sounds };
         if (scene != null)
         {
-            if (sides.Count == 2) (Scenes.Side1, Scenes.Side2) = (sides[0], sides[1]);
-            Scenes.Load(scene, seed);
+            Scenes.Load(scene, seed, sides.Count == 2 ? sides[0] : null, sides.Count == 2 ? sides[1] : null);
             var player = new Player(show);
             player.Pass(Engine.FrameDeltaTime);
             show.Screen();

@@ -16,7 +16,7 @@ public static class Scenes
     public static Prefabs Prefabs;
     static GameObject damageText;
     /// <summary>The units of the battle and the formation (its side 2 and its starting side 1).</summary>
-    public static IList<string> Side1 = new[] { "豌豆射手", "豌豆射手", "豌豆射手" }, Side2 = new[] { "普通僵尸", "普通僵尸" };
+    static IList<string> Side1, Side2;
 
     /// <summary>Empties the engine and builds the managers every scene has.</summary>
     public static void Managers(int seed)
@@ -25,10 +25,13 @@ public static class Scenes
         Common();
     }
 
-    /// <summary>Builds a scene by name from an empty engine.</summary>
-    public static void Load(string name, int seed = 1)
+    /// <summary>Builds a scene by name from an empty engine; the battle and the formation take the given units (by
+    /// default three pea shooters against two zombies).</summary>
+    public static void Load(string name, int seed = 1, IList<string> side1 = null, IList<string> side2 = null)
     {
         Begin(seed);
+        Side1 = side1 ?? new[] { "豌豆射手", "豌豆射手", "豌豆射手" };
+        Side2 = side2 ?? new[] { "普通僵尸", "普通僵尸" };
         Build(name);
     }
 
