@@ -89,7 +89,7 @@ public class Ba_西瓜投手子弹Xgtszd : MonoBehaviour
                         R随机系数 = Random.Range(0.25f, 4);
                         输出.输出_击退(ListObjs单位[i], (ListObjs单位[i].transform.position - transform.position).normalized, Data.击退值 * 0.5f * R随机系数); //击退
                         输出.输出_状态(ListObjs单位[i], "受伤", 0.2f);
-                        ListObjs单位[i].SendMessage("打击响应", Data.打击值 * 0.5 * R随机系数);  //打击
+                        ListObjs单位[i].SendMessage("打击响应", Data.打击值 * 0.5f * R随机系数);  //打击
                     }
                 }
             }
