@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
-/// that enter and die, and what the engine logs; at the end each unit's health and which side still stands.
+/// that enter and die, the sounds that play, and what the engine logs; at the end each unit's health and which side still stands.
 /// </summary>
 public class Show
 {
@@ -15,6 +15,7 @@ public class Show
     readonly HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<string, int> counts = new Dictionary<string, int>();
     readonly Dictionary<Text, string> labelTexts = new Dictionary<Text, string>(ReferenceEqualityComparer.Instance);
+    int played;
 
     public Show(Action<string> print)
     {
@@ -59,6 +60,7 @@ public class Show
             labelTexts[label] = label.text;
             print($"{Stamp}  label {label.gameObject.name}: {label.text}");
         }
+        for (; played < Engine.Played.Count; played++) print($"{Stamp}  plays {Engine.Played[played].name}");
     }
 
     static string Colour(Color c) => c.g > 0.9f ? "green (heal)" : c.r > c.b ? "orange (side 2 hurt)" : "blue (side 1 hurt)";

@@ -147,7 +147,7 @@ public class AI_网球僵尸Wqjs : MonoBehaviour
 		Data.Data_Rig.drag = Data.质量 *0.5f;//移动阻力
 		if(Data.当前动画 != "hit" && Data.当前动画 != "bighit")
 		{
-			if(Data.单位行动模式 == 单位属性_行动模式.待命)//移动判断
+			if(Data.单位行动模式 == 单位属性_行动模式.前进)//移动判断
 			{
 				if(Data.当前目标 == null)
 				{
