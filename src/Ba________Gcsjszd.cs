@@ -126,7 +126,7 @@ public class Ba_工程师僵尸子弹Gcsjszd : MonoBehaviour
 						// not along the flight direction.
 						输出.输出_击退(obj单位集[i], (obj单位集[i].transform.position - base.transform.position).normalized, this.Data.击退值 * 0.5f * num);
 						输出.输出_状态(obj单位集[i], "受伤", 0.2f);
-						obj单位集[i].SendMessage("打击响应", this.Data.打击值 * 0.5 * num);
+						obj单位集[i].SendMessage("打击响应", this.Data.打击值 * 0.5f * num);
 					}
 				}
 			}
