@@ -8,7 +8,7 @@ using UnityEngine;
 /// screen shows.
 ///   dotnet run --project example -- 普通僵尸 普通僵尸 vs 豌豆射手 [--seconds 30] [--seed 1]
 /// A unit name may carry a count: 普通僵尸*3.
-///   dotnet run --project example -- --scene 摆阵|守家|战斗 [units vs units] [--seed 1] [--sounds] &lt; commands
+///   dotnet run --project example -- --scene 摆阵|守家|战斗 [units vs units] [--seed 1] &lt; commands
 /// builds the named scene and plays it by the commands typed on standard input (see Player).
 /// </summary>
 public static class Program
@@ -19,14 +19,12 @@ public static class Program
         float seconds = 30;
         int seed = 1;
         string scene = null;
-        bool sounds = false;
         var sides = new List<List<string>> { new List<string>() };
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--seconds") seconds = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture);
             else if (args[i] == "--seed") seed = int.Parse(args[++i]);
             else if (args[i] == "--scene") scene = args[++i];
-            else if (args[i] == "--sounds") sounds = true;
             else if (args[i] == "vs") sides.Add(new List<string>());
             else
             {
@@ -38,12 +36,12 @@ public static class Program
         }
         if (scene == null ? sides.Count != 2 || sides[0].Count == 0 || sides[1].Count == 0 : sides.Count != 1 && sides.Count != 2)
         {
-            Console.Error.WriteLine("usage: <side-1 units> vs <side-2 units> [--seconds N] [--seed N] [--sounds]");
-            Console.Error.WriteLine("       --scene 摆阵|守家|战斗 [<side-1 units> vs <side-2 units>] [--seed N] [--sounds] < commands");
+            Console.Error.WriteLine("usage: <side-1 units> vs <side-2 units> [--seconds N] [--seed N]");
+            Console.Error.WriteLine("       --scene 摆阵|守家|战斗 [<side-1 units> vs <side-2 units>] [--seed N] < commands");
             return 2;
         }
 
-        var show = new Show(Console.WriteLine) { Sounds = sounds };
+        var show = new Show(Console.WriteLine);
         if (scene != null)
         {
             Scenes.Load(scene, seed, sides.Count == 2 ? sides[0] : null, sides.Count == 2 ? sides[1] : null);

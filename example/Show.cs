@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
 /// that enter and die, the clips units start (other than walk and stand), the effects that appear, UI labels as
-/// their text changes, the canvas's panels and buttons as they open or go, the sounds that play (if asked) and what
+/// their text changes, the canvas's panels and buttons as they open or go, the sounds that play and what
 /// the engine logs; on request the whole screen; at the end each unit's health and which side still stands.
 /// </summary>
 public class Show
@@ -21,8 +21,6 @@ public class Show
     GameObject canvas;
     HashSet<string> panels = new HashSet<string>();
     int played;
-    /// <summary>Print each sound that plays through 输出_音效.</summary>
-    public bool Sounds;
 
     public Show(Action<string> print)
     {
@@ -87,11 +85,10 @@ public class Show
         (canvas, panels) = (now, open);
         if (played > Engine.Played.Count) played = 0;
         for (; played < Engine.Played.Count; played++)
-            if (Sounds)
-            {
-                AudioClip clip = Engine.Played[played];
-                print($"{Stamp}  plays {clip.name} ({Engine.Live<AudioSource>().Count(a => a.clip == clip)} playing)");
-            }
+        {
+            AudioClip clip = Engine.Played[played];
+            print($"{Stamp}  sound {clip.name} ({Engine.Live<AudioSource>().Count(a => a.clip == clip)} playing)");
+        }
     }
 
     /// <summary>The canvas's children that are shown, other than labels.</summary>
