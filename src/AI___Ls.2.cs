@@ -283,9 +283,8 @@ public class AI_狼尸Ls : MonoBehaviour
                     {
                         if (Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
                         {
-                            Data.当前动画 = "run_attack";
+                            Data.当前动画 = "attack";
                             攻击间隔 = 0;
-                            gameObject.layer = 9;
                         }
                     }
                     else
