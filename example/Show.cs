@@ -6,7 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
-/// that enter and die, and what the engine logs; at the end each unit's health and which side still stands.
+/// that enter and die, the clip each unit starts (and where it stands), the status effects that begin and end on it, the
+/// sounds that play, and what the engine logs; at the end each unit's health and which side still stands.
 /// </summary>
 public class Show
 {
@@ -15,6 +16,13 @@ public class Show
     readonly HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<string, int> counts = new Dictionary<string, int>();
     readonly Dictionary<Text, string> labelTexts = new Dictionary<Text, string>(ReferenceEqualityComparer.Instance);
+    readonly HashSet<(Data_单位主属性Dw, string)> statuses = new HashSet<(Data_单位主属性Dw, string)>();
+    int sounds;
+
+    /// <summary>The timed status effects: 状态_ timers, not the multipliers (状态_受伤 shows as the damage number).</summary>
+    static readonly System.Reflection.FieldInfo[] Timers = typeof(Data_单位主属性Dw).GetFields()
+        .Where(f => f.Name.StartsWith("状态_") && f.FieldType == typeof(float)).Where(f => !new[] {
+            "状态_受伤", "状态_攻击速度", "状态_移动速度", "状态_攻击倍率", "状态_抗性_投射物" }.Contains(f.Name)).ToArray();
 
     public Show(Action<string> print)
     {
@@ -49,6 +57,19 @@ public class Show
             var over = units.OrderBy(u => Vector2.Distance(u.transform.position, at)).FirstOrDefault();
             print($"{Stamp}  {(over == null ? "?" : Label(over)),-12} shows {text.显示文字,5} in {Colour(text.颜色)}");
         }
+        foreach (var unit in units)
+        {
+            var clip = unit.Arm == null ? null : unit.Arm.animation.lastAnimationState;
+            if (clip != null && seen.Add(clip))
+                print($"{Stamp}  {Label(unit),-12} plays {clip.name} at ({unit.transform.position.x:F1}, {unit.transform.position.y:F1})");
+            foreach (var f in Timers)
+            {
+                if ((float)f.GetValue(unit) <= 0) { if (statuses.Remove((unit, f.Name))) print($"{Stamp}  {Label(unit),-12} {f.Name.Substring(3)} ends"); }
+                else if (statuses.Add((unit, f.Name))) print($"{Stamp}  {Label(unit),-12} gets {f.Name.Substring(3)}");
+            }
+        }
+        for (; sounds < Engine.Played.Count; sounds++)
+            print($"{Stamp}  sound {Engine.Played[sounds].name}");
         foreach (var unit in units)
             if (unit.生命值 <= 0 && seen.Add(unit.gameObject))
                 print($"{Stamp}  {Label(unit)} dies");
