@@ -6,9 +6,10 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Prints what a player would see after each frame: each damage or heal number as Text伤害文字 shows it, units
-/// that enter and die, the clips units start (other than walk and stand), the effects that appear, UI labels as
-/// their text changes, the canvas's panels and buttons as they open or go, the sounds that play and what
-/// the engine logs; on request the whole screen; at the end each unit's health and which side still stands.
+/// that enter and die, the clip each unit starts (and where it stands), the status effects that begin and end on
+/// it, the effects that appear, UI labels as their text changes, the canvas's panels and buttons as they open or go,
+/// the sounds that play and what the engine logs; on request the whole screen; at the end each unit's health and
+/// which side still stands.
 /// </summary>
 public class Show
 {
@@ -16,11 +17,16 @@ public class Show
     readonly Dictionary<Data_单位主属性Dw, string> labels = new Dictionary<Data_单位主属性Dw, string>(ReferenceEqualityComparer.Instance);
     readonly HashSet<object> seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<string, int> counts = new Dictionary<string, int>();
-    readonly Dictionary<Data_单位主属性Dw, DragonBones.AnimationState> lastClips = new Dictionary<Data_单位主属性Dw, DragonBones.AnimationState>(ReferenceEqualityComparer.Instance);
     readonly Dictionary<Text, string> labelTexts = new Dictionary<Text, string>(ReferenceEqualityComparer.Instance);
     GameObject canvas;
     HashSet<string> panels = new HashSet<string>();
     int played;
+    readonly HashSet<(Data_单位主属性Dw, string)> statuses = new HashSet<(Data_单位主属性Dw, string)>();
+
+    /// <summary>The timed status effects: 状态_ timers, not the multipliers (状态_受伤 shows as the damage number).</summary>
+    static readonly System.Reflection.FieldInfo[] Timers = typeof(Data_单位主属性Dw).GetFields()
+        .Where(f => f.Name.StartsWith("状态_") && f.FieldType == typeof(float)).Where(f => !new[] {
+            "状态_受伤", "状态_攻击速度", "状态_移动速度", "状态_攻击倍率", "状态_抗性_投射物" }.Contains(f.Name)).ToArray();
 
     public Show(Action<string> print)
     {
@@ -57,10 +63,14 @@ public class Show
         }
         foreach (var unit in units)
         {
-            string clip = unit.Arm.animation.lastAnimationName;
-            if (clip != null && !clip.StartsWith("walk") && !clip.StartsWith("stand") && unit.Arm.animation.lastAnimationState != lastClips.GetValueOrDefault(unit))
-                print($"{Stamp}  {Label(unit)} plays {clip}");
-            lastClips[unit] = unit.Arm.animation.lastAnimationState;
+            var clip = unit.Arm == null ? null : unit.Arm.animation.lastAnimationState;
+            if (clip != null && seen.Add(clip))
+                print($"{Stamp}  {Label(unit),-12} plays {clip.name} at ({unit.transform.position.x:F1}, {unit.transform.position.y:F1})");
+            foreach (var f in Timers)
+            {
+                if ((float)f.GetValue(unit) <= 0) { if (statuses.Remove((unit, f.Name))) print($"{Stamp}  {Label(unit),-12} {f.Name.Substring(3)} ends"); }
+                else if (statuses.Add((unit, f.Name))) print($"{Stamp}  {Label(unit),-12} gets {f.Name.Substring(3)}");
+            }
         }
         foreach (var effect in Engine.Live<MonoBehaviour>().Where(b => b.GetType().Name.StartsWith("Dust")))
             if (seen.Add(effect))
