@@ -26,15 +26,15 @@ public class AI_巨像Jx : MonoBehaviour
     public GameObject 轨迹2;
 
     [System.NonSerialized] public string 播放动画;
-    [System.NonSerialized] public float 移动速度;
+    public float 移动速度;
     [System.NonSerialized] public Vector2 移动方向;
-    [System.NonSerialized] public float 攻击力;
-    [System.NonSerialized] public float 破甲攻击力;
-    [System.NonSerialized] public float 攻击间隔_上限;
+    public float 攻击力;
+    public float 破甲攻击力;
+    public float 攻击间隔_上限;
     [System.NonSerialized] public float 攻击间隔;
-    [System.NonSerialized] public float 攻击范围;
-    [System.NonSerialized] public float 击退值;
-    [System.NonSerialized] public float 打击值;
+    public float 攻击范围;
+    public float 击退值;
+    public float 打击值;
 
     private void Start()
     {
@@ -405,12 +405,12 @@ public class AI_巨像Jx : MonoBehaviour
             }
             else
             {
-                return 目标;
+                return false;
             }
         }
         else
         {
-            return 目标;
+            return false;
         }
 
         if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮)
@@ -419,7 +419,7 @@ public class AI_巨像Jx : MonoBehaviour
         }
         else
         {
-            return 目标;
+            return false;
         }
 
         if (Vector2.Distance(transform.position, data.transform.position) < Data.视野 + data.x碰撞体积)

@@ -261,9 +261,8 @@ public class AI_斩草者720僵尸机器人Zczjqr : MonoBehaviour
 				}
 			}
 			// The fireball is checked before the flying punch. Once "attack_hq" is set, the punch
-			// check fails, so the fireball wins when both are ready. Both ranged attacks use
-			// 攻击范围飞拳 as their range.
-			if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.攻击范围飞拳 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 && this.攻击间隔火球 >= this.攻击间隔火球_上限 && this.Data.当前动画 != "attack_jz" && this.Data.当前动画 != "attack_hq" && this.Data.当前动画 != "attack_qt" && this.Data.当前动画 != "attack_bd" && this.Data.当前动画 != "attack_zh")
+			// check fails, so the fireball wins when both are ready.
+			if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.攻击范围火球 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 && this.攻击间隔火球 >= this.攻击间隔火球_上限 && this.Data.当前动画 != "attack_jz" && this.Data.当前动画 != "attack_hq" && this.Data.当前动画 != "attack_qt" && this.Data.当前动画 != "attack_bd" && this.Data.当前动画 != "attack_zh")
 			{
 				this.Data.当前动画 = "attack_hq";
 			}
@@ -501,7 +500,7 @@ public class AI_斩草者720僵尸机器人Zczjqr : MonoBehaviour
 						float num = UnityEngine.Random.Range(0.25f, 4f);
 						输出.输出_击退(obj单位集[i], (obj单位集[i].transform.position - base.transform.position).normalized, this.击退值 * 0.75f * num);
 						输出.输出_状态(obj单位集[i], "受伤", 0.2f);
-						obj单位集[i].SendMessage("打击响应", this.打击值 * 0.5 * (double)num);
+						obj单位集[i].SendMessage("打击响应", this.打击值 * 0.5f * num);
 					}
 				}
 			}

@@ -564,7 +564,7 @@ public class AI_执政官Zzg : MonoBehaviour
                         //加buff当前0.2秒
                         输出.输出_状态(单位集[i], "受伤", 0.2f);
                         //子对象传递
-                        单位集[i].SendMessage("打击响应", 打击值 * 0.5 * 随机数_击退);
+                        单位集[i].SendMessage("打击响应", 打击值 * 0.5f * 随机数_击退);
                     }
                 }
             }
