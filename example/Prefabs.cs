@@ -112,8 +112,14 @@ public class Prefabs
         if (e.TryGetProperty("position", out JsonElement p)) child.transform.localPosition = (Vector2)Convert(p, typeof(Vector2));
         if (e.TryGetProperty("components", out JsonElement cs))
             foreach (JsonElement c in cs.EnumerateArray())
-                child.AddComponent(typeof(Engine).Assembly.GetType("UnityEngine." + c.GetString()) ?? Type(c.GetString()));
+                child.AddComponent(ComponentType(c.GetString()));
+        // "fields": { component type name: { field: value } } for the child's own components.
+        if (e.TryGetProperty("fields", out JsonElement fields))
+            foreach (JsonProperty c in fields.EnumerateObject())
+                Apply(child.GetComponent(ComponentType(c.Name)), c.Value);
     }
+
+    static Type ComponentType(string name) => typeof(Engine).Assembly.GetType("UnityEngine." + name) ?? Type(name);
 
     static void Clips(UnityArmatureComponent armature, JsonElement e)
     {
