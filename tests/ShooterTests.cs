@@ -126,37 +126,21 @@ public class ShooterTests
     }
 
     [Fact]
-    public void XBowStandsStillAndItsBoltHits()
-    {
-        var units = Scenes.Battle(new[] { "X连弩" }, new[] { "普通僵尸" });
-        Engine.Run(3);
-        Assert.True(Loss(units[1]) > 0);
-        Assert.Equal(new Vector3(-6, 0, 0), units[0].transform.position);
-        Assert.Empty(Engine.Logs);
-    }
-
-    /// <summary>The bolt's own rule: each unit it passes halves its damage (its shooter sets 生命值 1, so a run
-    /// never reaches this).</summary>
-    [Fact]
-    public void XBowBoltHalvesItsDamageForEachUnitItPasses()
+    public void XBowStandsStillAndItsBoltsPierceHalvingPerUnitPassed()
     {
         Scenes.Managers(1);
+        var xbow = Scenes.Place("X连弩", 1, new Vector2(-6, 0));
         var foes = new List<Data_单位主属性Dw>();
         for (int i = 0; i < 3; i++)
         {
-            var foe = Dw(Scenes.Place("普通僵尸", 2, new Vector2(2 + 2 * i, 0)));
+            var foe = Dw(Scenes.Place("普通僵尸", 2, new Vector2(2 + 1.5f * i, 0)));
             foe.护甲_物理 = 0;
+            foe.单位行动模式 = 单位属性_行动模式.坚守;
             foes.Add(foe);
         }
-        var bolt = Object.Instantiate(Scenes.Prefabs.Get("X连弩子弹"), Vector2.zero, Quaternion.identity).GetComponent<Data_投射物主属性Tsw>();
-        bolt.生命值 = 3;
-        bolt.攻击力 = 40;
-        bolt.移动方向 = new Vector2(1, 0);
-        bolt.移动速度 = 40;
-        bolt.生命周期 = 1;
-        bolt.阵营 = 1;
-        Engine.Run(0.3f);
+        for (int i = 0; i < 300 && foes[2].生命值 == foes[2].生命值_上限; i++) Engine.Step();
         Assert.Equal(new float[] { 40, 20, 10 }, foes.Select(f => f.生命值_上限 - f.生命值));
+        Assert.Equal(new Vector3(-6, 0, 0), xbow.transform.position);
         Assert.Empty(Engine.Logs);
     }
 
