@@ -3,25 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 /// <summary>Chargers, sweepers and heroes, through the start's own scene building.</summary>
 public class ChargerAndSweeperTests
 {
-    static Data_单位主属性Dw Dw(GameObject unit) => unit.GetComponent<Data_单位主属性Dw>();
-
-    static float Lost(Data_单位主属性Dw unit) => unit.生命值_上限 - unit.生命值;
-
-    /// <summary>Steps the engine until the condition holds or the time is up.</summary>
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds; t += Engine.FrameDeltaTime)
-        {
-            Engine.Step();
-            if (done()) return true;
-        }
-        return false;
-    }
-
     /// <summary>A unit of side 1 at the origin and foes of side 2 at the given points, with no armour.</summary>
     static (Data_单位主属性Dw unit, List<Data_单位主属性Dw> foes) Field(string unit, string foe, params Vector2[] at)
     {
@@ -31,8 +17,6 @@ public class ChargerAndSweeperTests
         foreach (var f in foes) f.护甲_物理 = 0;
         return (u, foes);
     }
-
-    static void NoErrors() => Assert.Empty(Engine.Logs);
 
     [Theory]
     [InlineData("普通僵尸", false)]

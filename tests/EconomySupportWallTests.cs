@@ -3,14 +3,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestRun;
 
 /// <summary>Economy, support and wall units, through the start's own scene building.</summary>
 public class EconomySupportWallTests
 {
-    static Data_单位主属性Dw Dw(GameObject unit) => unit.GetComponent<Data_单位主属性Dw>();
-
-    static void NoErrors() => Assert.DoesNotContain(Engine.Logs, l => !l.StartsWith("warning"));
-
     [Fact]
     public void SunflowerAddsFiveToTheMoneyLabelOnEachAttack()
     {

@@ -2,12 +2,11 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 /// <summary>Melee units with effects, mines and striking plants, through the start's own scene building.</summary>
 public class EffectMeleeUnitTests
 {
-    static Data_单位主属性Dw Dw(GameObject go) => go.GetComponent<Data_单位主属性Dw>();
-
     static (GameObject unit, GameObject foe) Duel(string unit, string foe, float gap)
     {
         Scenes.Managers(1);
@@ -23,18 +22,6 @@ public class EffectMeleeUnitTests
         return data;
     }
 
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds; t += Engine.FrameDeltaTime)
-        {
-            Engine.Step();
-            if (done()) return true;
-        }
-        return false;
-    }
-
-    static void Clean() => Assert.Empty(Engine.Logs);
-
     [Theory]
     [InlineData("不朽者")]
     [InlineData("胖墩僵尸")]
@@ -45,7 +32,7 @@ public class EffectMeleeUnitTests
         Engine.Run(2);
         Assert.Equal("walk", Dw(unit).当前动画);
         Assert.True(unit.transform.position.x > 1);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -55,16 +42,16 @@ public class EffectMeleeUnitTests
         var ai = unit.GetComponent<AI_不朽者Bxz>();
         ai.攻击力 = 0;
         Data_单位主属性Dw target = Dw(foe), self = Dw(unit);
-        Assert.True(RunUntil(() => target.生命值 < target.生命值_上限, 4));
+        Assert.True(Until(() => target.生命值 < target.生命值_上限, 4));
         Assert.Equal(target.生命值_上限 - (int)(10 * 2.25f), target.生命值);
         Assert.Contains(Engine.Live<Dust基本特效Dust>(), fx => fx.name.StartsWith("弹药爆炸") && Vector2.Distance(fx.transform.position, foe.transform.position) < 0.1f);
 
-        Assert.True(RunUntil(() => self.生命值 < self.生命值_上限, 4));
+        Assert.True(Until(() => self.生命值 < self.生命值_上限, 4));
         Engine.Step();
         Assert.Equal(100, self.护盾值_上限);
         Assert.Equal(100, self.护盾值);
         Assert.True(ai.充能状态);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -79,11 +66,11 @@ public class EffectMeleeUnitTests
         Assert.Equal("stand_qd", Dw(units[0]).当前动画);
         Assert.Equal(RigidbodyType2D.Static, units[0].GetComponent<Rigidbody2D>().bodyType);
 
-        Assert.True(RunUntil(() => zombies.Any(z => z.生命值 < z.生命值_上限), 4));
+        Assert.True(Until(() => zombies.Any(z => z.生命值 < z.生命值_上限), 4));
         var lost = zombies.Select(z => z.生命值_上限 - z.生命值).OrderBy(x => x).ToList();
         Assert.Equal(new float[] { 18, 18, 40 }, lost);
         Assert.Contains(Engine.Live<Dust基本特效Dust>(), fx => fx.name.StartsWith("弹药爆炸_大"));
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -94,9 +81,9 @@ public class EffectMeleeUnitTests
         Engine.Run(1.5f);
         Assert.Equal(RigidbodyType2D.Static, tank.GetComponent<Rigidbody2D>().bodyType);
         Dw(foe).生命值 = 0;
-        Assert.True(RunUntil(() => Dw(tank).Arm.animation.lastAnimationName == "sq0", 2));
-        Assert.True(RunUntil(() => tank.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Dynamic, 2));
-        Clean();
+        Assert.True(Until(() => Dw(tank).Arm.animation.lastAnimationName == "sq0", 2));
+        Assert.True(Until(() => tank.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Dynamic, 2));
+        NoErrors();
     }
 
     [Fact]
@@ -105,10 +92,10 @@ public class EffectMeleeUnitTests
         var (tank, foe) = Duel("攻城坦克", "普通僵尸", 2);
         tank.GetComponent<AI_攻城坦克Gctk>().攻击力 = 0;
         Data_单位主属性Dw target = Dw(foe);
-        Assert.True(RunUntil(() => target.生命值 < target.生命值_上限, 4));
+        Assert.True(Until(() => target.生命值 < target.生命值_上限, 4));
         Assert.Equal(target.生命值_上限 - 5, target.生命值);
         Assert.Contains(Engine.Live<Dust基本特效Dust>(), fx => fx.name.StartsWith("弹药爆炸") && !fx.name.StartsWith("弹药爆炸_大"));
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -119,10 +106,10 @@ public class EffectMeleeUnitTests
         Data_单位主属性Dw self = Dw(tank), target = Dw(foe);
         self.生命值 = 300;
         float before = 0;
-        Assert.True(RunUntil(() => { bool hit = target.生命值 < target.生命值_上限; if (!hit) before = self.生命值; return hit; }, 4));
+        Assert.True(Until(() => { bool hit = target.生命值 < target.生命值_上限; if (!hit) before = self.生命值; return hit; }, 4));
         Assert.Equal(target.生命值_上限 - 10, target.生命值);
         Assert.Equal(before + 15, self.生命值);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -130,7 +117,7 @@ public class EffectMeleeUnitTests
     {
         var units = Scenes.Battle(new[] { "读报僵尸" }, new[] { "豌豆射手" });
         Data_单位主属性Dw self = Dw(units[0]);
-        Assert.True(RunUntil(() => self.护甲_物理 == 0, 4));
+        Assert.True(Until(() => self.护甲_物理 == 0, 4));
         Assert.Null(self.当前目标);
         Assert.Equal(self.生命值_上限 - 1, self.生命值);
         Assert.Equal("fn", self.当前动画);
@@ -138,7 +125,7 @@ public class EffectMeleeUnitTests
         Engine.Run(1.5f);
         Assert.Equal("walk_fn", self.当前动画);
         Assert.Equal(units[1], self.当前目标);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -154,7 +141,7 @@ public class EffectMeleeUnitTests
         self.生命值 = 140;
         Engine.Run(2);
         Assert.Equal(140, self.生命值);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -166,15 +153,15 @@ public class EffectMeleeUnitTests
         ai.攻击间隔 = ai.攻击间隔_上限;
         Data_单位主属性Dw self = Dw(unit), target = Dw(foe);
         self.生命值 = 300;
-        Assert.True(RunUntil(() => target.生命值 < target.生命值_上限, 2));
+        Assert.True(Until(() => target.生命值 < target.生命值_上限, 2));
         Assert.Equal("attack_zj", self.当前动画);
         Assert.Equal(target.生命值_上限 - 10, target.生命值);
 
         target.生命值 = 5;
         ai.攻击间隔 = ai.攻击间隔_上限;
-        Assert.True(RunUntil(() => target.生命值 <= 0, 3));
+        Assert.True(Until(() => target.生命值 <= 0, 3));
         Assert.Equal(320, self.生命值);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -185,13 +172,13 @@ public class EffectMeleeUnitTests
         ai.技能间隔 = ai.技能间隔_上限;
         ai.攻击力 = 0;
         var foes = new[] { 0f, 0.7f, -0.7f }.Select(y => Dw(Scenes.Place("普通僵尸", 2, new Vector2(8, y)))).ToList();
-        Assert.True(RunUntil(() => Engine.Live<Dust利齿荚缠绕Cr>().Count == 3, 2));
+        Assert.True(Until(() => Engine.Live<Dust利齿荚缠绕Cr>().Count == 3, 2));
         Engine.Run(1);
         Vector3 held = foes[0].transform.position;
         Engine.Run(0.5f);
         Assert.All(foes, f => Assert.True(f.状态_缠绕 > 0));
         Assert.Equal(held, foes[0].transform.position);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -201,11 +188,11 @@ public class EffectMeleeUnitTests
         Hold(foe);
         Data_单位主属性Dw self = Dw(oak);
         self.生命值 = 200;
-        Assert.True(RunUntil(() => self.当前动画 == "attack_dk", 4));
+        Assert.True(Until(() => self.当前动画 == "attack_dk", 4));
         Assert.True(self.固定不动);
         Assert.Equal(RigidbodyType2D.Static, oak.GetComponent<Rigidbody2D>().bodyType);
         Assert.Equal("attack_dk0", self.Arm.animation.lastAnimationName);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -214,12 +201,12 @@ public class EffectMeleeUnitTests
         Scenes.Managers(1);
         Scenes.Place("幽灵椒", 1, Vector2.zero);
         var foes = new[] { 0f, 0.8f, -0.8f }.Select(y => Hold(Scenes.Place("普通僵尸", 2, new Vector2(1, y)))).ToList();
-        Assert.True(RunUntil(() => foes.Any(f => f.生命值 < f.生命值_上限), 2));
+        Assert.True(Until(() => foes.Any(f => f.生命值 < f.生命值_上限), 2));
         Assert.All(foes, f => Assert.True(f.生命值 < f.生命值_上限));
         float first = foes[0].生命值;
         Engine.Run(1.1f);
         Assert.True(foes[0].生命值 < first);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -229,11 +216,11 @@ public class EffectMeleeUnitTests
         cabbage.GetComponent<AI_拳击白菜Qjbc>().攻击力 = 0;
         Data_单位主属性Dw target = Hold(foe);
         target.击退抗性 = 0;
-        Assert.True(RunUntil(() => target.生命值 < target.生命值_上限, 3));
+        Assert.True(Until(() => target.生命值 < target.生命值_上限, 3));
         Assert.Equal(target.生命值_上限 - 5, target.生命值);
-        Assert.True(RunUntil(() => target.生命值 < target.生命值_上限 - 5, 1));
+        Assert.True(Until(() => target.生命值 < target.生命值_上限 - 5, 1));
         Assert.Equal(target.生命值_上限 - 15, target.生命值);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -244,11 +231,11 @@ public class EffectMeleeUnitTests
         Data_单位主属性Dw near = Hold(Scenes.Place("普通僵尸", 2, new Vector2(1.5f, 0)));
         Data_单位主属性Dw far = Hold(Scenes.Place("普通僵尸", 2, new Vector2(3, 0)));
         near.护甲_物理 = far.护甲_物理 = 0;
-        Assert.True(RunUntil(() => near.生命值 < near.生命值_上限, 2));
+        Assert.True(Until(() => near.生命值 < near.生命值_上限, 2));
         Assert.Equal(near.生命值_上限 - 120, near.生命值);
         Assert.Equal(far.生命值_上限 - 41, far.生命值);
         Assert.Equal(0, imp.生命值);
-        Clean();
+        NoErrors();
     }
 
     static (Data_单位主属性Dw mine, Data_单位主属性Dw near, Data_单位主属性Dw far) Minefield(float nearAt)
@@ -268,25 +255,25 @@ public class EffectMeleeUnitTests
         var (mine, near, far) = Minefield(1.5f);
         Engine.Run(0.5f);
         Assert.Equal("stand_redy", mine.当前动画);
-        Assert.True(RunUntil(() => mine.当前动画 == "stand" || mine.当前动画 == "death", 2));
-        Assert.True(RunUntil(() => near.生命值 < near.生命值_上限, 2));
+        Assert.True(Until(() => mine.当前动画 == "stand" || mine.当前动画 == "death", 2));
+        Assert.True(Until(() => near.生命值 < near.生命值_上限, 2));
         Assert.Equal(0, near.生命值);
         Assert.Equal(far.生命值_上限 - 81, far.生命值);
         Engine.Run(1);
         Assert.True(mine == null);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
     public void ArmedPotatoMineKilledStillPlaysItsDeathAndBlasts()
     {
         var (mine, near, far) = Minefield(2);
-        Assert.True(RunUntil(() => mine.当前动画 == "stand", 3));
+        Assert.True(Until(() => mine.当前动画 == "stand", 3));
         mine.生命值 = 0;
         Engine.Run(1);
         Assert.True(mine == null);
         Assert.Equal(0, near.生命值);
         Assert.Equal(far.生命值_上限 - 81, far.生命值);
-        Clean();
+        NoErrors();
     }
 }

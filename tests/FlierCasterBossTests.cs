@@ -1,15 +1,12 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 /// <summary>Fliers, casters and bosses, through the start's own scene building.</summary>
 public class FlierCasterBossTests
 {
-    static Data_单位主属性Dw Dw(GameObject unit) => unit.GetComponent<Data_单位主属性Dw>();
-
     static Data_单位主属性Dw Place(string name, int side, float x, float y = 0) => Dw(Scenes.Place(name, side, new Vector2(x, y)));
-
-    static void Clean() => Assert.Empty(Engine.Logs);
 
     static bool Played(string sound) => Engine.Played.Any(c => c.name == sound);
 
@@ -27,7 +24,7 @@ public class FlierCasterBossTests
         Assert.Equal(90, drake.生命值);
         Engine.Run(3);
         Assert.True(drake.生命值 > 90);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -42,7 +39,7 @@ public class FlierCasterBossTests
         Engine.Run(0.3f);
         Assert.Equal(50, first.生命值_上限 - first.生命值);
         Assert.Equal(20, second.生命值_上限 - second.生命值);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -60,7 +57,7 @@ public class FlierCasterBossTests
         Assert.True(ship.transform.position.x > -6);
         Assert.True(zombie.生命值 < zombie.生命值_上限);
         Assert.True(Played("战列巡洋舰射击"));
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -84,7 +81,7 @@ public class FlierCasterBossTests
         Assert.Equal("attack_zj", radish.当前动画);
         Assert.True(b.生命值 < b.生命值_上限);
         Assert.Equal(单位属性_碰撞类型.地面, radish.单位碰撞类型);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -98,7 +95,7 @@ public class FlierCasterBossTests
         Assert.Single(Engine.Live<SpriteRenderer>());
         Engine.Run(0.52f);
         Assert.Empty(Engine.Live<SpriteRenderer>());
-        Clean();
+        NoErrors();
     }
 
     static float 执政官FirstStrike(bool living, out float splash)
@@ -111,7 +108,7 @@ public class FlierCasterBossTests
         target.类型_生物 = living;
         target.固定不动 = near.固定不动 = true;
         for (int i = 0; i < 150 && target.生命值 == target.生命值_上限; i++) Engine.Step();
-        Clean();
+        NoErrors();
         splash = near.生命值_上限 - near.生命值;
         return target.生命值_上限 - target.生命值;
     }
@@ -133,7 +130,7 @@ public class FlierCasterBossTests
         archon.护盾值 = 0;
         Engine.Run(2);
         Assert.InRange(archon.护盾值, 7, 9);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -151,7 +148,7 @@ public class FlierCasterBossTests
         Engine.Run(1);
         Assert.True(zombie.生命值 < zombie.生命值_上限);
         Assert.Empty(Engine.Live<Ba_巨像射线轨迹Jxsxgj>());
-        Clean();
+        NoErrors();
     }
 
     [Theory]
@@ -181,7 +178,7 @@ public class FlierCasterBossTests
             Assert.Equal(special, Engine.Live<Dust基本特效Dust>().Single().Name);
             Assert.True(target.生命值 < target.生命值_上限);
         }
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -197,7 +194,7 @@ public class FlierCasterBossTests
         Assert.True(caster.护盾值 > 0);
         Engine.Run(0.5f);
         Assert.True(target.生命值 < target.生命值_上限);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -221,7 +218,7 @@ public class FlierCasterBossTests
         Engine.Run(1);
         Assert.Equal(2.5f, (before - target.生命值) / early, 1);
         Assert.Single(Engine.Live<SpriteRenderer>());
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -233,7 +230,7 @@ public class FlierCasterBossTests
         Assert.True(Played("斩草者机器人火球"));
         Assert.True(Played("斩草者机器人近战"));
         Assert.All(units.Skip(1), u => Assert.True(u == null || Dw(u).生命值 < Dw(u).生命值_上限));
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -246,7 +243,7 @@ public class FlierCasterBossTests
         robot.攻击间隔飞拳 = robot.攻击间隔飞拳_上限;
         Engine.Run(0.6f);
         Assert.Equal("attack_qt", robot.Data.当前动画);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -261,7 +258,7 @@ public class FlierCasterBossTests
         Assert.True(flower.transform.position.x > 0);
         Assert.True(first.生命值 < first.生命值_上限);
         Assert.True(second.生命值 < second.生命值_上限);
-        Clean();
+        NoErrors();
     }
 
     [Fact]
@@ -288,6 +285,6 @@ public class FlierCasterBossTests
         Assert.Equal(5 * 3 * first, before - touching.生命值); // ×5 in fn, on the ×3 of every hit after the first
         Engine.Run(1);
         Assert.Equal(shots, Engine.Played.Count(c => c.name == "世纪之花射击"));
-        Clean();
+        NoErrors();
     }
 }

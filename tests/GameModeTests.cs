@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 /// <summary>The formation and RPG scenes the start builds by name, played through its typed input.</summary>
 public class GameModeTests
@@ -21,8 +22,6 @@ public class GameModeTests
 
     static void Kill(Data_单位主属性Dw unit) =>
         输出.输出_伤害(unit.gameObject, null, 0, 5000, 攻击类型_物理类型.物理, 攻击类型_武器类型.近战);
-
-    static void NoErrors() => Assert.DoesNotContain(Engine.Logs, l => !l.StartsWith("warning"));
 
     [Fact]
     public void FormationGivesStartingMoneyWaitsForTheStartButtonAndEndsInVictory()

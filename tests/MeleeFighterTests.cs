@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 /// <summary>The melee fighters, placed from their prefabs by the start and run in the engine loop.</summary>
 public class MeleeFighterTests
@@ -28,8 +29,6 @@ public class MeleeFighterTests
         }
         return clips;
     }
-
-    static float Lost(Data_单位主属性Dw unit) => unit.生命值_上限 - unit.生命值;
 
     /// <summary>Records the blows the unit receives, beside its own receivers.</summary>
     class Blows : MonoBehaviour

@@ -3,25 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 /// <summary>Ranged and summoning attackers, through the start's own scene building.</summary>
 public class RangedAttackerTests
 {
-    /// <summary>Steps frames until the condition holds or the time runs out.</summary>
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds; t += Engine.FrameDeltaTime)
-        {
-            Engine.Step();
-            if (done()) return true;
-        }
-        return false;
-    }
-
-    static Data_单位主属性Dw Dw(GameObject unit) => unit.GetComponent<Data_单位主属性Dw>();
-
-    static void NoErrors() => Assert.DoesNotContain(Engine.Logs, l => !l.StartsWith("warning"));
-
     [Theory]
     [InlineData("刺蛇")]
     [InlineData("蟑螂")]

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 /// <summary>The shooters and their projectiles, through the start's own scene building.</summary>
 public class ShooterTests
 {
-    static Data_单位主属性Dw Dw(GameObject unit) => unit.GetComponent<Data_单位主属性Dw>();
     static float Loss(GameObject unit) => Dw(unit).生命值_上限 - Dw(unit).生命值;
 
     [Fact]
