@@ -193,7 +193,7 @@ public class MeleeFighterTests
     }
 
     [Fact]
-    public void MiniPekkaStepsWindsUpAndStrikesWithItsSounds()
+    public void 迷你皮卡StepsWindsUpAndStrikesWithItsSounds()
     {
         Scenes.Managers(1);
         Place("迷你皮卡", 1, 0);
