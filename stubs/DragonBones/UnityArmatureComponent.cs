@@ -51,7 +51,6 @@ namespace DragonBones
     {
         internal readonly Dictionary<string, Slot> slots = new Dictionary<string, Slot>();
         public bool flipX;
-        public bool flipY;
         /// <summary>Null when the armature has no slot of that name, as the runtime answers.</summary>
         public Slot GetSlot(string name) => slots.TryGetValue(name, out Slot s) ? s : null;
     }

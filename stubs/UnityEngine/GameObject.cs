@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
@@ -16,9 +14,7 @@ namespace UnityEngine
         public int layer;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-
-        internal GameObject(string name, bool awaken)
+        public GameObject(string name)
         {
             this.name = name;
             Attach(new Transform());
@@ -61,7 +57,7 @@ namespace UnityEngine
 
         /// <summary>Calls the method on every component of this object whose parameter takes the argument; a
         /// mismatch or no receiver is logged, as Unity does.</summary>
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             bool received = false;
             foreach (Component c in components.ToArray())
@@ -77,7 +73,7 @@ namespace UnityEngine
                 else
                     Engine.Log("error", $"Failed to call function {methodName} of class {c.GetType().Name}: the argument {value?.GetType().Name ?? "null"} does not fit {ps[0].ParameterType.Name}.");
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
                 Engine.Log("error", $"SendMessage {methodName} has no receiver!");
         }
 
@@ -111,7 +107,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => invocations.Add(new Invocation { method = methodName, at = Time.time + time, repeat = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             invocations.Add(new Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
-        public void CancelInvoke() => invocations.Clear();
     }
 
     public class Transform : Component

@@ -73,7 +73,7 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             foreach (var g in Engine.Live<UI.Graphic>())
-                if (g.enabled && g.raycastTarget && g.screenRect.Contains(eventData.position))
+                if (g.enabled && g.screenRect.Contains(eventData.position))
                     raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
         }
 

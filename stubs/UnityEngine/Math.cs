@@ -118,9 +118,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Engine.Log("log", message?.ToString());
         public static void LogWarning(object message) => Engine.Log("warning", message?.ToString());
-        public static void LogError(object message) => Engine.Log("error", message?.ToString());
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }

@@ -60,7 +60,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name, false);
+            var go = new GameObject(source.name);
             go.tag = source.tag;
             go.layer = source.layer;
             go.activeSelfField = source.activeSelfField;

@@ -70,7 +70,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
     }
 
@@ -85,7 +84,7 @@ namespace UnityEngine
                 if (!c.enabled) continue;
                 c.Bounds(out Vector2 min, out Vector2 max);
                 if (Clip(start, end, min, max, out float t))
-                    hits.Add(new RaycastHit2D { collider = c, point = start + (end - start) * t, distance = (end - start).magnitude * t });
+                    hits.Add(new RaycastHit2D { collider = c, distance = (end - start).magnitude * t });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

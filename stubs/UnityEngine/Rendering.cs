@@ -18,12 +18,9 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class Sprite : Object { }
-
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 }
 

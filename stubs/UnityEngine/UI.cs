@@ -6,7 +6,6 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         /// <summary>Where the element lies on the screen, in pixels (stand-in for its RectTransform).</summary>
         public Rect screenRect;
-        public bool raycastTarget = true;
     }
 
     public class Text : Graphic
