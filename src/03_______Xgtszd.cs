@@ -81,9 +81,8 @@ public class Ba_西瓜投手子弹Xgtszd : MonoBehaviour
                         输出.输出_状态(ListObjs单位[i], "受伤", 0.2f);
                         ListObjs单位[i].SendMessage("打击响应", Data.打击值 * R随机系数);  //打击
                     }
-                    // Outer ring: 40% damage and half knockback between 1.25 and 2 plus width. A
-                    // target between 0.75 and 1.25 gets neither.
-                    if (Vector2.Distance(transform.position, data.transform.position) <= 2f + data.x碰撞体积 && Vector2.Distance(transform.position, data.transform.position) > 1.25f + data.x碰撞体积)
+                    // Outer ring: 40% damage and half knockback beyond the inner ring, up to 2 plus width.
+                    if (Vector2.Distance(transform.position, data.transform.position) <= 2f + data.x碰撞体积 && Vector2.Distance(transform.position, data.transform.position) > 0.75f + data.x碰撞体积)
                     {
                         输出.输出_伤害(ListObjs单位[i], gameObject, Data.攻击力 * 0.4f, Data.破甲攻击力 * 0.4f, Data.攻击物理类型, Data.攻击武器类型); //伤害
                         R随机系数 = Random.Range(0.25f, 4);

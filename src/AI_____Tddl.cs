@@ -479,10 +479,9 @@ public class AI_土豆地雷Tddl : MonoBehaviour
                         Objs[i].SendMessage("打击响应", 打击值 * 击退随机);
                     }
 
-                    // Outer ring. With 攻击范围 = 2, it covers 3.5 up to 6 + r: 40% damage,
-                    // armour-piercing damage of 1, and half the knockback and hit value. Its lower
-                    // bound omits r, so a target between 3.5 and 3.5 + r meets both ring tests.
-                    if (Vector2.Distance(this.transform.position, 目标data.transform.position) >= 攻击范围 * 1.75f
+                    // Outer ring. With 攻击范围 = 2, it covers 3.5 + r up to 6 + r: 40% damage,
+                    // armour-piercing damage of 1, and half the knockback and hit value.
+                    if (Vector2.Distance(this.transform.position, 目标data.transform.position) >= 攻击范围 * 1.75f + 目标data.x碰撞体积
                         && Vector2.Distance(this.transform.position, 目标data.transform.position) < 攻击范围 * 3f + 目标data.x碰撞体积)
                     {
                         输出.输出_伤害(Objs[i], this.gameObject, 攻击力 * Data.状态_攻击倍率 * 0.4f, 1, 攻击物理类型, 攻击武器类型);

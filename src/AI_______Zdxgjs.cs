@@ -385,7 +385,7 @@ public class AI_炸弹小鬼僵尸Zdxgjs : MonoBehaviour
                     }
 
                     //边缘范围
-                    if (Vector2.Distance(transform.position, Target.transform.position) >= 攻击范围 * 1.25f && Vector2.Distance(transform.position, Target.transform.position) < 攻击范围 * 2f + Target.x碰撞体积)
+                    if (Vector2.Distance(transform.position, Target.transform.position) >= 攻击范围 * 1.25f + Target.x碰撞体积 && Vector2.Distance(transform.position, Target.transform.position) < 攻击范围 * 2f + Target.x碰撞体积)
                     {
                         // 调用伤害
                         输出.输出_伤害(Obj[i], this.gameObject, 攻击力 * Data.状态_攻击倍率 * 0.4f, 1f, 攻击物理类型, 攻击武器类型);

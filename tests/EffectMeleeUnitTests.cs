@@ -238,6 +238,21 @@ public class EffectMeleeUnitTests
         NoErrors();
     }
 
+    /// <summary>The wall the blast aims at and one just inside the inner ring's edge each show one number.</summary>
+    [Theory]
+    [InlineData("炸弹小鬼僵尸", 2.1f)]
+    [InlineData("土豆地雷", 2.3f)]
+    public void BlastRingsHitEachUnitOnce(string name, float edge)
+    {
+        Scenes.Managers(1);
+        Scenes.Place(name, 1, Vector2.zero);
+        var walls = new[] { Scenes.Place("坚果墙", 2, new Vector2(1.5f, 0)), Scenes.Place("坚果墙", 2, new Vector2(edge, 0)) };
+        Assert.True(Until(() => walls.Any(w => Lost(Dw(w)) > 0), 10));
+        var shown = Engine.Live<Text伤害文字>().Select(t => Engine.SpawnerOf(t.gameObject).gameObject);
+        Assert.All(walls, w => Assert.Single(shown, s => s == w));
+        NoErrors();
+    }
+
     static (Data_单位主属性Dw mine, Data_单位主属性Dw near, Data_单位主属性Dw far) Minefield(float nearAt)
     {
         Scenes.Managers(1);

@@ -13,7 +13,7 @@ public class ShooterTests
     public void MelonSplashesFullDamageNearTheImpactAnd40PercentFartherOut()
     {
         var units = Scenes.Battle(new[] { "西瓜投手" }, new[] { "普通僵尸", "普通僵尸", "普通僵尸", "普通僵尸" });
-        Engine.Run(6.5f);
+        Engine.Run(3.5f);
         var losses = units.Skip(1).Select(Loss).ToList();
         Assert.Contains(losses, l => l >= 38 && l <= 40);
         Assert.Contains(losses, l => l >= 14 && l <= 16);
@@ -49,6 +49,16 @@ public class ShooterTests
         Assert.InRange(zombie.状态_冰冻, 2, 3);
         Assert.True(zombie.Arm.animation.timeScale < 0.7f);
         Assert.Equal(0, flier.状态_冰冻);
+        Assert.Empty(Engine.Logs);
+    }
+
+    [Fact]
+    public void JasmineShotComesDownAtItsTargetAndSparesTheUnitsBehind()
+    {
+        var units = Scenes.Battle(Enumerable.Repeat("普通僵尸", 6).ToList(), new[] { "冰雪茉莉" });
+        Engine.Run(4);
+        Assert.True(Dw(units[0]).状态_冰冻 > 0);
+        Assert.All(units.Skip(3).Take(3), u => Assert.Equal(0, Dw(u).状态_冰冻));
         Assert.Empty(Engine.Logs);
     }
 

@@ -70,11 +70,20 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
+        /// <summary>The script whose message runs now.</summary>
+        internal static Component Running;
+
+        /// <summary>The script whose message made this copy with Instantiate, if any.</summary>
+        public static Component SpawnerOf(GameObject copy) => copy.spawner;
+
         /// <summary>An exception thrown inside a script's message is logged with its stack, and the loop goes on.</summary>
         internal static void Call(Component c, MethodInfo m, object[] args)
         {
+            Component outer = Running;
+            Running = c;
             try { m.Invoke(c, args); }
             catch (TargetInvocationException e) { Log("exception", e.InnerException.ToString()); }
+            finally { Running = outer; }
         }
 
         static void Send(MonoBehaviour b, string name, params object[] args)

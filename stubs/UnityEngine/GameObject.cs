@@ -10,6 +10,8 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
         [NonSerialized] internal bool activeSelfField = true;
         [NonSerialized] internal bool isPrefab;
+        /// <summary>The script whose message made this copy with Instantiate.</summary>
+        [NonSerialized] internal Component spawner;
         public string tag = "Untagged";
         public int layer;
 

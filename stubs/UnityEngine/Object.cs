@@ -52,6 +52,7 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             copy.transform.position = position;
             copy.transform.rotation = rotation;
+            copy.spawner = Engine.Running;
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             Engine.Awaken(copy);
