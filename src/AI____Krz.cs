@@ -352,7 +352,7 @@ public class AI_狂热者Krz : MonoBehaviour
                     {
                         if (Data.当前动画 != "attack" && Data.当前动画 != "run_attack")
                         {
-                            // Nothing here resets 冲锋间隔, so once full it stays full.
+                            冲锋间隔 = 0;
                             Data.当前动画 = "run";
                         }
                     }

@@ -142,6 +142,23 @@ public class ChargerAndSweeperTests
         NoErrors();
     }
 
+    [Fact]
+    public void ZealotChargesAgainOnlyOnceItsChargeTimerRefills()
+    {
+        var units = Scenes.Battle(new[] { "狂热者" }, Enumerable.Repeat("小鬼僵尸", 6).ToList());
+        var zealot = Dw(units[0]);
+        var ai = units[0].GetComponent<AI_狂热者Krz>();
+        var starts = new List<float>();
+        for (string was = ""; Time.time < 12; was = zealot.当前动画)
+        {
+            Engine.Step();
+            if (zealot.当前动画 == "run" && was != "run") starts.Add(Time.time);
+        }
+        Assert.True(starts.Count >= 2);
+        for (int i = 1; i < starts.Count; i++) Assert.True(starts[i] - starts[i - 1] >= ai.冲锋间隔_上限 - 0.05f);
+        NoErrors();
+    }
+
     [Theory]
     [InlineData("普通僵尸", false)]
     [InlineData("铁门僵尸", true)]
