@@ -326,6 +326,8 @@ public class AI_冰雪茉莉Bxml : MonoBehaviour
             data.阵营 = Data.阵营;
             // The shot's height is 0.75 above the shooter's own height.
             data.高度 = 0.75f + Data.高度;
+            data.高度方向 = (new Vector2(目标位置.x, 目标位置.y + 目标高度) - new Vector2(data.transform.position.x, data.transform.position.y + data.高度)).normalized;
+            data.高度速度 = (目标高度 - data.高度) / (Vector2.Distance(data.transform.position, 目标位置) / data.移动速度);
 
         }
         if (obj.name == "ATTACK_END")
