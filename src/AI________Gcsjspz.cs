@@ -104,7 +104,7 @@ public class AI_工程师僵尸牌子Gcsjspz : MonoBehaviour
 		this.Data.Data_Rig.drag = this.Data.质量 * 0.5f;
 		if (this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit")
 		{
-			if (this.移动方向.x > 0f)
+			if (this.Data.前进方向 > 0f)
 			{
 				this.Data.Arm.armature.flipX = false;
 				this.Data.显示方向 = 1f;

@@ -140,6 +140,7 @@ public class RangedAttackerTests
         Assert.Equal(1, sign.阵营);
         Assert.True(Until(() => sign.当前动画 == "pz_redy", 0.1f));
         Assert.True(Until(() => sign.当前动画 == "pz_stand", 1));
+        Assert.Equal(1, sign.显示方向);
         Engine.Run(1.5f);
         Assert.True(sign.生命值 < sign.生命值_上限 * 0.9f);
         Assert.True(hydra.状态_工程师加速 > 0);
