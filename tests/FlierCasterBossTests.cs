@@ -85,6 +85,14 @@ public class FlierCasterBossTests
     }
 
     [Fact]
+    public void 旋翼萝卜DiveLandsOnAFoeThatStandsStill()
+    {
+        var units = Scenes.Battle(new[] { "旋翼萝卜" }, new[] { "坚果墙" });
+        Assert.True(Until(() => Lost(Dw(units[1])) > 0, 20));
+        NoErrors();
+    }
+
+    [Fact]
     public void 探机HitsAFlierWithAHalfSecondBeam()
     {
         Scenes.Managers(1);
