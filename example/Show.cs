@@ -57,8 +57,7 @@ public class Show
         foreach (var text in Engine.Live<Text伤害文字>())
         {
             if (!seen.Add(text)) continue;
-            Vector2 at = (Vector2)text.transform.position - new Vector2(0, 2);
-            var over = units.OrderBy(u => Vector2.Distance(u.transform.position, at)).FirstOrDefault();
+            var over = Engine.SpawnerOf(text.gameObject)?.GetComponent<Data_单位主属性Dw>();
             print($"{Stamp}  {(over == null ? "?" : Label(over)),-12} shows {text.显示文字,5} in {Colour(text.颜色)}");
         }
         foreach (var unit in units)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,5 +23,16 @@ public class FirstBattleTests
         Assert.True(units[2] == null);
         Assert.DoesNotContain(units[2], manager.Obj单位集);
         Assert.DoesNotContain(Engine.Logs, l => !l.StartsWith("warning"));
+    }
+
+    [Fact]
+    public void EachNumberIsPrintedUnderTheUnitItWasShownOver()
+    {
+        Scenes.Battle(new[] { "陆战队员" }, new[] { "普通僵尸" });
+        var lines = new List<string>();
+        new Player(new Show(lines.Add)).Pass(15);
+        var shown = lines.Where(l => l.Contains(" shows ")).ToList();
+        Assert.Contains(shown, l => l.Contains("普通僵尸#1") && l.Contains("orange"));
+        Assert.DoesNotContain(shown, l => l.Contains("陆战队员#1") && l.Contains("orange"));
     }
 }
