@@ -6,10 +6,10 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Builds scenes in code, as a scene file would hold them. Every scene has the battle manager (tag 战斗管理器, with
-/// its damage-text prefab 对象_伤害显示), the canvas manager (tag UI管理器) with its money label, the main camera
-/// and the event system. The battle (战斗): the named units, side 1 on the left facing right and side 2 on the right
-/// facing left. The formation (摆阵) and the RPG defence (守家) are built by <see cref="Build"/>, which is also what
-/// SceneManager.LoadScene calls.
+/// its damage-text prefab 对象_伤害显示), the canvas manager (tag UI管理器) with its money label and its 胜利 and 失败
+/// panels (shut until the battle ends), the main camera and the event system. The battle (战斗): the named units,
+/// side 1 on the left facing right and side 2 on the right facing left. The formation (摆阵) and the RPG defence
+/// (守家) are built by <see cref="Build"/>, which is also what SceneManager.LoadScene calls.
 /// </summary>
 public static class Scenes
 {
@@ -61,6 +61,8 @@ public static class Scenes
         GameObject canvas = new GameObject("画布") { tag = "UI管理器" };
         Data_画布主属性UI ui = canvas.AddComponent<Data_画布主属性UI>();
         Ui<Data_金额>(canvas, "金额", 0, 0, 0, 0).金额 = Ui<Text>(canvas, "金额", 20, 1000, 200, 60);
+        ui.胜利 = Ui<Image>(canvas, "胜利", 660, 340, 600, 400, false).gameObject;
+        ui.失败 = Ui<Image>(canvas, "失败", 660, 340, 600, 400, false).gameObject;
 
         GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.transform.position = new Vector3(0, 0, -10);
@@ -84,15 +86,13 @@ public static class Scenes
         return c;
     }
 
-    /// <summary>The buttons both the formation and the RPG canvas carry, and the 胜利 and 失败 panels.</summary>
+    /// <summary>The buttons both the formation and the RPG canvas carry.</summary>
     static void Buttons(Data_画布主属性UI ui)
     {
         GameObject canvas = ui.gameObject;
         Ui<Image>(canvas, "初始化", 1700, 1000, 200, 60);
         Ui<Image>(canvas, "加载场景", 1700, 920, 200, 60);
         Ui<Image>(canvas, "退出游戏", 1700, 840, 200, 60);
-        ui.胜利 = Ui<Image>(canvas, "胜利", 660, 340, 600, 400, false).gameObject;
-        ui.失败 = Ui<Image>(canvas, "失败", 660, 340, 600, 400, false).gameObject;
     }
 
     /// <summary>The scene of that name: 战斗, 摆阵 or 守家 (SceneManager.LoadScene calls this).</summary>

@@ -94,6 +94,18 @@ public class GameModeTests
         NoErrors();
     }
 
+    [Theory]
+    [InlineData("戴夫")]
+    [InlineData("房子")]
+    public void TheHeroOrTheHouseFallingInABattleShowsDefeat(string name)
+    {
+        var units = Scenes.Battle(new[] { name }, new[] { "普通僵尸" });
+        Kill(Dw(units[0]));
+        Engine.Run(0.1f);
+        Assert.True(Find.Get画布管理器().失败.activeSelf);
+        NoErrors();
+    }
+
     [Fact]
     public void TheSpawnerSendsItsWavesInOrderToTheTargetAndEndsAWaveEarlyWhenItIsDead()
     {
