@@ -225,7 +225,7 @@ public class AI_刺蛇Cs : MonoBehaviour
         if (data.阵营 != Data.阵营 || Data.状态_迷惑 > 0) { if (data != Data) { bool1 = true; } else { return false; } } else { return false; }
         if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行) { bool1 = true; } else { return false; }
 
-        // A unit outside sight range still returns true here, because bool1 was already set by the
+        // A unit outside sight range is rejected here, even though bool1 was already set by the
         // earlier checks.
         if (Vector2.Distance(transform.position, data.transform.position) < Data.视野 + data.x碰撞体积)
         {
@@ -265,6 +265,7 @@ public class AI_刺蛇Cs : MonoBehaviour
             }
 
         }
+        else { return false; }
         return bool1;
     }
 
