@@ -185,9 +185,9 @@ public class AI_橡树Xs : MonoBehaviour
                 else
                 {
                     移动方向 = new Vector2(Data.前进方向, 0).normalized;
-                    // Setting "stand" here is allowed even when rooted; the animation step turns
-                    // it into "stand_dk".
-                    Data.当前动画 = "stand";
+                    // When rooted, "stand_dk" is set directly so it matches the clip already
+                    // playing.
+                    Data.当前动画 = 固定状态 ? "stand_dk" : "stand";
                 }
             }
             if (Data.单位行动模式 == 单位属性_行动模式.坚守 && Data.当前动画 != "attack" && Data.当前动画 != "attack_dk" && Data.当前动画 != "dk")
@@ -203,7 +203,7 @@ public class AI_橡树Xs : MonoBehaviour
                 else
                 {
                     移动方向 = new Vector2(Data.前进方向, 0).normalized;
-                    Data.当前动画 = "stand";
+                    Data.当前动画 = 固定状态 ? "stand_dk" : "stand";
                 }
             }
             if (Data.当前动画 == "walk")
