@@ -332,7 +332,7 @@ public class AI_不朽者Bxz : MonoBehaviour//单位AI原型--近战（不朽者
             充能状态 = true;
         }
         //充能中断
-        if(Data.护盾值 <= 0 && 充能状态){充能状态 = false;}
+        if(Data.护盾值 <= 0 && 充能状态){Data.护盾值_上限 -= 100;充能状态 = false;}
 
     }
 
