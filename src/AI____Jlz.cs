@@ -195,7 +195,7 @@ public class AI_劫掠者Jlz : MonoBehaviour
         
         if (Vector2.Distance(transform.position, data.transform.position)< Data.视野 + data.x碰撞体积)
         {
-            // A candidate beyond sight range still passes, as bool1 is already true.
+            // Only a candidate within sight range reaches this point.
             bool1 = true; if(Data.当前目标==null) { bool1 = true; }
             else
             {
@@ -229,6 +229,7 @@ public class AI_劫掠者Jlz : MonoBehaviour
             }
             
         }
+        else { return false; }
         return bool1;
     }
 
