@@ -370,6 +370,10 @@ public class AI_沙奈朵Snd : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            return false;
+        }
         return 是;
     }
     private bool 目标判断_范围(Data_单位主属性Dw data)
