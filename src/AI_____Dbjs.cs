@@ -159,31 +159,31 @@ public class AI_读报僵尸Dbjs : MonoBehaviour
                 }
             }
 
-            if (Data.单位行动模式 == 单位属性_行动模式.待命 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "walk_fn" && Data.当前动画 != "fn")
+            if (Data.单位行动模式 == 单位属性_行动模式.待命 && Data.当前目标 == null && Data.当前动画 != "attack" && Data.当前动画 != "fn")
             {
                 if (Vector2.Distance(transform.position, Data.待命点) > 0.1f)
                 {
                     移动方向 = (Data.待命点 - (Vector2)transform.position).normalized;
-                    Data.当前动画 = "walk";
+                    Data.当前动画 = 状态 != 0 ? "walk_fn" : "walk";
                 }
                 else
                 {
                     移动方向 = new Vector2(Data.前进方向, 0).normalized;
-                    Data.当前动画 = "stand";
+                    Data.当前动画 = 状态 != 0 ? "stand_fn" : "stand";
                 }
             }
 
-            if (Data.单位行动模式 == 单位属性_行动模式.坚守 && Data.当前动画 != "attack" && Data.当前动画 != "walk_fn" && Data.当前动画 != "fn")
+            if (Data.单位行动模式 == 单位属性_行动模式.坚守 && Data.当前动画 != "attack" && Data.当前动画 != "fn")
             {
                 if (Vector2.Distance(transform.position, Data.待命点) > 0.1f)
                 {
                     移动方向 = (Data.待命点 - (Vector2)transform.position).normalized;
-                    Data.当前动画 = "walk";
+                    Data.当前动画 = 状态 != 0 ? "walk_fn" : "walk";
                 }
                 else
                 {
                     移动方向 = new Vector2(Data.前进方向, 0).normalized;
-                    Data.当前动画 = "stand";
+                    Data.当前动画 = 状态 != 0 ? "stand_fn" : "stand";
                 }
             }
             if (Data.当前动画 == "walk")
