@@ -363,7 +363,7 @@ public class AI_旋翼萝卜Xylb : MonoBehaviour
                     // 1.25 plus their own size take 40% damage, closer ones full damage.
                     if (目标判断_冲锋范围(data))
                     {
-                        if (Vector2.Distance(this.transform.position, data.transform.position) > 1.25f + data.x碰撞体积 && Vector2.Distance(this.transform.position, data.transform.position) <= 2.25f + data.x碰撞体积)
+                        if (Vector2.Distance(this.transform.position, data.transform.position) > 1.25f + data.x碰撞体积)
                         {
                             输出.输出_伤害(Objs[L], this.gameObject, 攻击力 * Data.状态_攻击倍率 * 0.4f, 破甲攻击力 * Data.状态_攻击倍率 * 0.4f, 攻击物理类型, 攻击武器类型);
                         }
