@@ -444,6 +444,10 @@ public class AI_追猎者Zlz : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            return false;
+        }
         return test;
     }
 
