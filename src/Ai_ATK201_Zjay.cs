@@ -215,7 +215,7 @@ public class AI_喷火器僵尸Phqjs : MonoBehaviour
 
             // Holding units return to their post whenever not attacking, even with a target in
             // sight.
-            if (Data.单位行动模式 == 单位属性_行动模式.坚守 && Data.当前动画 != "attack")
+            if (Data.单位行动模式 == 单位属性_行动模式.坚守 && (Data.当前动画 != "attack" || Data.当前目标 == null))
             {
                 if (Vector2.Distance(transform.position, Data.待命点) > 0.1f)
                 {
