@@ -364,9 +364,6 @@ public class AI_工程师僵尸Gcsjs : MonoBehaviour
             return false;
         }
 
-        // Out-of-sight candidates are not rejected here: result stays true from the earlier
-        // checks. So any living enemy can qualify, and the current target is kept after it leaves
-        // sight.
         if (Vector2.Distance(transform.position, data.transform.position) <
             Data.视野 + data.x碰撞体积)
         {
@@ -404,6 +401,10 @@ public class AI_工程师僵尸Gcsjs : MonoBehaviour
                     return false;
                 }
             }
+        }
+        else
+        {
+            return false;
         }
 
         return result;
