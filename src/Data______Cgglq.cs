@@ -225,64 +225,64 @@ public class Data_出怪管理器Cgglq : MonoBehaviour
     }
 
     /// <summary>
-    /// True if any of the 14 types still has units left to spawn in the current wave. Every list is
-    /// indexed at 波数 - 1 whether or not its prefab is assigned.
+    /// True if any of the 14 types with an assigned prefab still has units left to spawn in the
+    /// current wave. Lists of types without a prefab are not read.
     /// </summary>
     private bool 出兵状态判定()
     {
-        if (数量1[波数 - 1] > 0)
+        if (敌人1 != null && 数量1[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量2[波数 - 1] > 0)
+        if (敌人2 != null && 数量2[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量3[波数 - 1] > 0)
+        if (敌人3 != null && 数量3[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量4[波数 - 1] > 0)
+        if (敌人4 != null && 数量4[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量5[波数 - 1] > 0)
+        if (敌人5 != null && 数量5[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量6[波数 - 1] > 0)
+        if (敌人6 != null && 数量6[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量7[波数 - 1] > 0)
+        if (敌人7 != null && 数量7[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量8[波数 - 1] > 0)
+        if (敌人8 != null && 数量8[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量9[波数 - 1] > 0)
+        if (敌人9 != null && 数量9[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量10[波数 - 1] > 0)
+        if (敌人10 != null && 数量10[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量11[波数 - 1] > 0)
+        if (敌人11 != null && 数量11[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量12[波数 - 1] > 0)
+        if (敌人12 != null && 数量12[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量13[波数 - 1] > 0)
+        if (敌人13 != null && 数量13[波数 - 1] > 0)
         {
             return true;
         }
-        if (数量14[波数 - 1] > 0)
+        if (敌人14 != null && 数量14[波数 - 1] > 0)
         {
             return true;
         }
