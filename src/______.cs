@@ -349,10 +349,21 @@ public class AI_彼岸花Bah : MonoBehaviour
                                 }
                             }
                         }
+                        else {
+                            // When the target is beyond channel range the beam is dropped and the
+                            // unit goes idle, and it will wind up again once back in range.
+                            if(激光 != null) {
+                                Destroy(激光);
+                                激光阶段 = 0;
+                                充能时间 = 0;
+                            }
+
+                            Data.当前动画 = "stand";
+                        }
                     }
                     else {
-                        // When the target is beyond channel range the beam is dropped and the unit
-                        // goes idle, and it will wind up again once back in range.
+                        // Without a live target and a live unit the beam is dropped and the unit
+                        // goes idle.
                         if(激光 != null) {
                             Destroy(激光);
                             激光阶段 = 0;
