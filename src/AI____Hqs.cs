@@ -400,6 +400,10 @@ public class AI_火枪手Hqs : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            return false;
+        }
         return 有效;
     }
 
