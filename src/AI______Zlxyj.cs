@@ -397,6 +397,10 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 				}
 			}
 		}
+		else
+		{
+			return false;
+		}
 		return result;
 	}
 
