@@ -338,7 +338,7 @@ public class AI_电视头僵尸Dstjs : MonoBehaviour
         }
         else
         {
-            return 结果;
+            return false;
         }
         return 结果;
     }
