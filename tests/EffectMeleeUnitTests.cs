@@ -55,6 +55,20 @@ public class EffectMeleeUnitTests
     }
 
     [Fact]
+    public void ImmortalsChargedShieldBrokenEarlyGivesBackItsExtraCap()
+    {
+        var (unit, foe) = Duel("不朽者", "机械僵尸", 20);
+        Data_单位主属性Dw self = Dw(unit);
+        输出.输出_伤害(unit, foe, 1, 1, 攻击类型_物理类型.物理, 攻击类型_武器类型.近战);
+        Engine.Step();
+        Assert.Equal(100, self.护盾值_上限);
+        输出.输出_伤害(unit, foe, 150, 150, 攻击类型_物理类型.物理, 攻击类型_武器类型.近战);
+        Engine.Step();
+        Assert.Equal(0, self.护盾值_上限);
+        NoErrors();
+    }
+
+    [Fact]
     public void SiegeTankDeploysAndShellsTheTargetWithSplash()
     {
         var units = Scenes.Battle(new[] { "攻城坦克" }, new[] { "普通僵尸", "普通僵尸", "普通僵尸" });
@@ -129,6 +143,20 @@ public class EffectMeleeUnitTests
     }
 
     [Fact]
+    public void NewspaperZombieOnStandbyRushesToItsPostAndStopsThere()
+    {
+        Scenes.Managers(1);
+        var self = Dw(Scenes.Place("读报僵尸", 2, Vector2.zero));
+        self.单位行动模式 = 单位属性_行动模式.待命;
+        self.待命点 = new Vector2(-4, 0);
+        self.生命值 -= 1;
+        Engine.Run(6);
+        Assert.Equal("stand_fn", self.当前动画);
+        Assert.True(Vector2.Distance(self.transform.position, self.待命点) < 0.5f);
+        NoErrors();
+    }
+
+    [Fact]
     public void FatZombieEatsOnceAtHalfHealth()
     {
         Scenes.Managers(1);
@@ -192,6 +220,20 @@ public class EffectMeleeUnitTests
         Assert.True(self.固定不动);
         Assert.Equal(RigidbodyType2D.Static, oak.GetComponent<Rigidbody2D>().bodyType);
         Assert.Equal("attack_dk0", self.Arm.animation.lastAnimationName);
+        NoErrors();
+    }
+
+    [Fact]
+    public void RootedOakOnStandbyPlaysItsRootedStandOnce()
+    {
+        Scenes.Managers(1);
+        var self = Hold(Scenes.Place("橡树", 1, Vector2.zero));
+        self.单位行动模式 = 单位属性_行动模式.待命;
+        self.生命值 = 200;
+        Assert.True(Until(() => self.当前动画 == "stand_dk", 4));
+        var state = self.Arm.animation.lastAnimationState;
+        Engine.Run(1);
+        Assert.Same(state, self.Arm.animation.lastAnimationState);
         NoErrors();
     }
 

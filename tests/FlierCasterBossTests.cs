@@ -230,6 +230,23 @@ public class FlierCasterBossTests
     }
 
     [Fact]
+    public void 彼岸花DropsItsBeamWhenTheTargetStepsBeyondChannelRange()
+    {
+        Scenes.Managers(1);
+        var flower = Place("彼岸花", 1, 0);
+        flower.单位行动模式 = 单位属性_行动模式.坚守;
+        flower.待命点 = flower.transform.position;
+        var target = Place("普通僵尸", 2, 6);
+        target.固定不动 = true;
+        Assert.True(Until(() => Engine.Live<SpriteRenderer>().Any(), 3));
+        target.transform.position = new Vector2(12, 0);
+        Engine.Run(0.2f);
+        Assert.Empty(Engine.Live<SpriteRenderer>());
+        Assert.NotEqual("attack_spell", flower.当前动画);
+        NoErrors();
+    }
+
+    [Fact]
     public void 斩草者机器人UsesItsThreeAttacksOnTheirOwnCooldowns()
     {
         var units = Scenes.Battle(new[] { "斩草者机器人" }, new[] { "普通僵尸", "普通僵尸", "普通僵尸" });

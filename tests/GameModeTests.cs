@@ -131,6 +131,18 @@ public class GameModeTests
     }
 
     [Fact]
+    public void AWaveCountedForATypeWithNoPrefabStillEnds()
+    {
+        var player = Play("守家");
+        Engine.Live<Data_出怪管理器Cgglq>().Single().数量2[0] = 1;
+        player.Pass(3);
+        Enemies().ForEach(Kill);
+        player.Pass(1);
+        Assert.Equal(2, Enemies().Count);
+        NoErrors();
+    }
+
+    [Fact]
     public void NoMoreThanEightCopiesOfOneSoundPlayAtOnce()
     {
         Scenes.Managers(1);

@@ -170,6 +170,42 @@ public class RangedAttackerTests
     }
 
     [Fact]
+    public void FlamethrowerHoldingItsPostPutsOutItsFlameWhenItsTargetDies()
+    {
+        Scenes.Managers(1);
+        var flamer = Dw(Scenes.Place("喷火器僵尸", 1, Vector2.zero));
+        flamer.单位行动模式 = 单位属性_行动模式.坚守;
+        flamer.待命点 = flamer.transform.position;
+        var foe = Dw(Scenes.Place("普通僵尸", 2, new Vector2(1.5f, 0)));
+        foe.固定不动 = true;
+        foe.生命值 = 20;
+        Assert.True(Until(() => foe.生命值 <= 0, 5));
+        Engine.Run(0.5f);
+        Assert.Equal("stand", flamer.当前动画);
+        Assert.Empty(Engine.Live<Ba_喷火器僵尸子弹Phqjszd>());
+        NoErrors();
+    }
+
+    [Theory]
+    [InlineData("刺蛇")]
+    [InlineData("劫掠者")]
+    [InlineData("沙奈朵")]
+    [InlineData("追猎者")]
+    [InlineData("火枪手")]
+    [InlineData("战列巡洋舰")]
+    [InlineData("电视头僵尸")]
+    [InlineData("工程师僵尸")]
+    public void PaysNoHeedToAFoeBeyondItsSight(string name)
+    {
+        Scenes.Managers(1);
+        var unit = Dw(Scenes.Place(name, 1, Vector2.zero));
+        Scenes.Place("坚果墙", 2, new Vector2(unit.视野 + 10, 0));
+        Engine.Run(1.5f);
+        Assert.Null(unit.当前目标);
+        NoErrors();
+    }
+
+    [Fact]
     public void CaterpillarBitesOnlyFixedTargetsAndShootsFliers()
     {
         Scenes.Managers(1);
