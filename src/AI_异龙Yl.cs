@@ -60,8 +60,7 @@ public class AI_异龙Yl : MonoBehaviour
 	{
 		// Random.Range with int arguments excludes the upper bound, so this is a coin flip between
 		// 0 and 1 that picks the starting weave side.
-		bool flag = UnityEngine.Random.Range(0, 2) == 1;
-		if (flag)
+		if (UnityEngine.Random.Range(0, 2) == 1)
 		{
 			this.偏移 = 1f;
 		}
@@ -76,8 +75,7 @@ public class AI_异龙Yl : MonoBehaviour
 		// it passes 3 seconds.
 		base.InvokeRepeating("检测目标", data_战斗管理器Zd.单位检测时间点, Find.Get战斗管理器().单位检测时间间隔);
 		data_战斗管理器Zd.单位检测时间点 += Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
-		bool flag2 = data_战斗管理器Zd.单位检测时间点 > 3f;
-		if (flag2)
+		if (data_战斗管理器Zd.单位检测时间点 > 3f)
 		{
 			data_战斗管理器Zd.单位检测时间点 = 0f;
 		}
@@ -97,8 +95,7 @@ public class AI_异龙Yl : MonoBehaviour
 	{
 		this.检测生命值();
 		this.动画();
-		bool flag = this.Data.生命值 > 0f;
-		if (flag)
+		if (this.Data.生命值 > 0f)
 		{
 			this.行动();
 			this.攻击();
@@ -107,14 +104,11 @@ public class AI_异龙Yl : MonoBehaviour
 
 	private void 动画()
 	{
-		bool flag = this.Data.当前动画 != this.播放动画;
-		if (flag)
+		if (this.Data.当前动画 != this.播放动画)
 		{
 			this.播放动画 = this.Data.当前动画;
 			int num = 0;
-			string a = this.播放动画;
-			bool flag2 = a == "walk";
-			if (flag2)
+			if (this.播放动画 == "walk")
 			{
 				// Random.Range(0, 1) on ints always returns 0, so the clip requested is always
 				// "walk0"; every other state requests its name with "0" appended as well.
@@ -122,20 +116,17 @@ public class AI_异龙Yl : MonoBehaviour
 			}
 			this.Data.Arm.animation.FadeIn(this.播放动画 + num, -1f, -1, 0, null, AnimationFadeOutMode.SameLayerAndGroup);
 		}
-		bool flag3 = this.播放动画 == "attack";
-		if (flag3)
+		if (this.播放动画 == "attack")
 		{
 			// Playback speed gets a random ±15% jitter on every physics step, not only when the
 			// clip changes.
 			this.Data.Arm.animation.timeScale = this.Data.动画速度_全局 * this.Data.动画速度_攻击 * UnityEngine.Random.Range(0.85f, 1.15f);
 		}
-		bool flag4 = this.播放动画 == "stand" || this.播放动画 == "walk";
-		if (flag4)
+		if (this.播放动画 == "stand" || this.播放动画 == "walk")
 		{
 			this.Data.Arm.animation.timeScale = this.Data.动画速度_全局 * this.Data.动画速度_移动 * UnityEngine.Random.Range(0.85f, 1.15f);
 		}
-		bool flag5 = this.播放动画 == "death" || this.播放动画 == "hit" || this.播放动画 == "bighit";
-		if (flag5)
+		if (this.播放动画 == "death" || this.播放动画 == "hit" || this.播放动画 == "bighit")
 		{
 			this.Data.Arm.animation.timeScale = this.Data.动画速度_全局 * UnityEngine.Random.Range(0.85f, 1.15f);
 		}
@@ -143,47 +134,39 @@ public class AI_异龙Yl : MonoBehaviour
 
 	private void 检测生命值()
 	{
-		bool flag = this.Data.生命值 > 0f;
-		if (flag)
+		if (this.Data.生命值 > 0f)
 		{
 			// The regen delay counts down only while alive; 伤害响应 puts it back to 3, so healing
 			// starts three game-seconds after the last hit and then adds 20 per game-second, up to
 			// 生命值_上限.
 			this.恢复延迟 -= Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
-			bool flag2 = this.恢复延迟 <= 0f;
-			if (flag2)
+			if (this.恢复延迟 <= 0f)
 			{
 				this.Data.生命值 += 20f * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
 			}
 		}
-		bool flag3 = this.Data.生命值 < 0f;
-		if (flag3)
+		if (this.Data.生命值 < 0f)
 		{
 			this.Data.生命值 = 0f;
 		}
-		bool flag4 = this.Data.生命值 > this.Data.生命值_上限;
-		if (flag4)
+		if (this.Data.生命值 > this.Data.生命值_上限)
 		{
 			this.Data.生命值 = this.Data.生命值_上限;
 		}
-		bool flag5 = this.Data.生命值 <= 0f;
-		if (flag5)
+		if (this.Data.生命值 <= 0f)
 		{
 			// The fall speed grows by 10 per game-second, so height drops faster and faster until
 			// it is clamped at 0.
 			this.降落速度 += 10f * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
-			bool flag6 = this.Data.高度 > 0f;
-			if (flag6)
+			if (this.Data.高度 > 0f)
 			{
 				this.Data.高度 -= this.降落速度 * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
 			}
-			bool flag7 = this.Data.高度 < 0f;
-			if (flag7)
+			if (this.Data.高度 < 0f)
 			{
 				this.Data.高度 = 0f;
 			}
-			bool flag8 = this.Data.当前动画 != "death";
-			if (flag8)
+			if (this.Data.当前动画 != "death")
 			{
 				// The collider is turned off and the death sound played once, on the first step
 				// the unit is at zero health; the "death" check keeps this from repeating.
@@ -200,28 +183,23 @@ public class AI_异龙Yl : MonoBehaviour
 		// Drag is tied to mass here, and the walk force below is multiplied by both, so a change
 		// to 质量 changes acceleration and speed cap together.
 		this.Data.Data_Rig.drag = this.Data.质量 * 0.5f;
-		bool flag = this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit";
-		if (flag)
+		if (this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit")
 		{
-			bool flag2 = this.Data.单位行动模式 == 单位属性_行动模式.前进 && this.Data.当前目标 == null && this.Data.当前动画 != "attack";
-			if (flag2)
+			if (this.Data.单位行动模式 == 单位属性_行动模式.前进 && this.Data.当前目标 == null && this.Data.当前动画 != "attack")
 			{
 				this.移动方向 = new Vector2(this.Data.前进方向, 0f).normalized;
 				this.Data.当前动画 = "walk";
 			}
-			bool flag3 = this.Data.单位行动模式 != 单位属性_行动模式.坚守 && this.Data.当前目标 != null;
-			if (flag3)
+			if (this.Data.单位行动模式 != 单位属性_行动模式.坚守 && this.Data.当前目标 != null)
 			{
 				// The unit closes in only while above half health and with its attack at least
 				// half charged; otherwise it moves straight away from the target on layer 9
 				// instead of 11.
-				bool flag4 = this.Data.生命值 > this.Data.生命值_上限 * 0.5f && this.攻击间隔 >= this.攻击间隔_上限 * 0.5f;
-				if (flag4)
+				if (this.Data.生命值 > this.Data.生命值_上限 * 0.5f && this.攻击间隔 >= this.攻击间隔_上限 * 0.5f)
 				{
 					base.gameObject.layer = 11;
 					this.移动方向 = (this.Data.当前目标.transform.position - base.transform.position).normalized;
-					bool flag5 = Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) > this.攻击范围 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 && this.Data.当前动画 != "attack";
-					if (flag5)
+					if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) > this.攻击范围 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 && this.Data.当前动画 != "attack")
 					{
 						this.Data.当前动画 = "walk";
 					}
@@ -233,11 +211,9 @@ public class AI_异龙Yl : MonoBehaviour
 					this.Data.当前动画 = "walk";
 				}
 			}
-			bool flag6 = this.Data.单位行动模式 == 单位属性_行动模式.待命 && this.Data.当前目标 == null && this.Data.当前动画 != "attack";
-			if (flag6)
+			if (this.Data.单位行动模式 == 单位属性_行动模式.待命 && this.Data.当前目标 == null && this.Data.当前动画 != "attack")
 			{
-				bool flag7 = Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f;
-				if (flag7)
+				if (Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f)
 				{
 					this.移动方向 = (this.Data.待命点 - (Vector2)base.transform.position).normalized;
 					this.Data.当前动画 = "walk";
@@ -248,11 +224,9 @@ public class AI_异龙Yl : MonoBehaviour
 					this.Data.当前动画 = "stand";
 				}
 			}
-			bool flag8 = this.Data.单位行动模式 == 单位属性_行动模式.坚守 && this.Data.当前动画 != "attack";
-			if (flag8)
+			if (this.Data.单位行动模式 == 单位属性_行动模式.坚守 && this.Data.当前动画 != "attack")
 			{
-				bool flag9 = Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f;
-				if (flag9)
+				if (Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f)
 				{
 					this.移动方向 = (this.Data.待命点 - (Vector2)base.transform.position).normalized;
 					this.Data.当前动画 = "walk";
@@ -263,16 +237,13 @@ public class AI_异龙Yl : MonoBehaviour
 					this.Data.当前动画 = "stand";
 				}
 			}
-			bool flag10 = this.Data.当前动画 == "walk";
-			if (flag10)
+			if (this.Data.当前动画 == "walk")
 			{
 				this.计时器 -= Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
-				bool flag11 = this.计时器 <= 0f;
-				if (flag11)
+				if (this.计时器 <= 0f)
 				{
 					this.计时器 = 1f;
-					bool flag12 = this.偏移 == 1f;
-					if (flag12)
+					if (this.偏移 == 1f)
 					{
 						this.偏移 = -1f;
 					}
@@ -285,11 +256,9 @@ public class AI_异龙Yl : MonoBehaviour
 				// which makes the sideways weave; the force is scaled by mass × drag × deltaTime.
 				this.Data.Data_Rig.AddForce((this.移动方向 + new Vector2(0f, this.偏移)) * this.移动速度 * this.Data.动画速度_全局 * this.Data.动画速度_移动 * this.Data.Data_Rig.mass * this.Data.Data_Rig.drag * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度);
 			}
-			bool flag13 = this.Data.当前动画 == "stand" || this.Data.当前动画 == "walk";
-			if (flag13)
+			if (this.Data.当前动画 == "stand" || this.Data.当前动画 == "walk")
 			{
-				bool flag14 = this.移动方向.x > 0f;
-				if (flag14)
+				if (this.移动方向.x > 0f)
 				{
 					this.Data.Arm.armature.flipX = false;
 					this.Data.显示方向 = 1f;
@@ -302,11 +271,9 @@ public class AI_异龙Yl : MonoBehaviour
 					this.Data.显示方向 = -1f;
 				}
 			}
-			bool flag15 = this.Data.当前目标 != null && this.Data.当前动画 == "attack";
-			if (flag15)
+			if (this.Data.当前目标 != null && this.Data.当前动画 == "attack")
 			{
-				bool flag16 = this.Data.当前目标.transform.position.x > base.transform.position.x;
-				if (flag16)
+				if (this.Data.当前目标.transform.position.x > base.transform.position.x)
 				{
 					this.Data.Arm.armature.flipX = false;
 					this.Data.显示方向 = 1f;
@@ -322,13 +289,11 @@ public class AI_异龙Yl : MonoBehaviour
 
 	private void 攻击()
 	{
-		bool flag = this.Data.当前目标 == null || this.Data.当前动画 == "hit" || this.Data.当前动画 == "bighit";
-		if (!flag)
+		if (this.Data.当前目标 != null && this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit")
 		{
 			// A target that has died, changed side or left sight range is dropped and a new scan
 			// runs right away, instead of waiting for the next repeating scan.
-			bool flag2 = !this.目标判断(this.Data.当前目标.GetComponent<Data_单位主属性Dw>());
-			if (flag2)
+			if (!this.目标判断(this.Data.当前目标.GetComponent<Data_单位主属性Dw>()))
 			{
 				this.Data.当前目标 = null;
 				this.检测目标();
@@ -340,28 +305,23 @@ public class AI_异龙Yl : MonoBehaviour
 				this.攻击方向 = ((Vector2)this.Data.当前目标.transform.position - new Vector2(base.transform.position.x + this.Data.显示方向 * 1f, base.transform.position.y)).normalized;
 				this.目标位置 = this.Data.当前目标.transform.position;
 				this.目标高度 = this.Data.当前目标.GetComponent<Data_单位主属性Dw>().高度;
-				bool flag3 = this.攻击间隔 < this.攻击间隔_上限;
-				if (flag3)
+				if (this.攻击间隔 < this.攻击间隔_上限)
 				{
 					this.攻击间隔 += this.Data.动画速度_全局 * this.Data.动画速度_攻击 * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
 				}
 				// Range is measured to the target's edge: attack range plus the target's x碰撞体积.
-				bool flag4 = Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.攻击范围 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积;
-				if (flag4)
+				if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.攻击范围 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积)
 				{
-					bool flag5 = this.攻击间隔 >= this.攻击间隔_上限;
-					if (flag5)
+					if (this.攻击间隔 >= this.攻击间隔_上限)
 					{
-						bool flag6 = this.Data.当前动画 != "attack";
-						if (flag6)
+						if (this.Data.当前动画 != "attack")
 						{
 							this.Data.当前动画 = "attack";
 						}
 					}
 					else
 					{
-						bool flag7 = this.Data.当前动画 != "stand" && this.Data.当前动画 != "attack";
-						if (flag7)
+						if (this.Data.当前动画 != "stand" && this.Data.当前动画 != "attack")
 						{
 							this.Data.当前动画 = "stand";
 						}
@@ -379,8 +339,7 @@ public class AI_异龙Yl : MonoBehaviour
 		for (int i = 0; i < obj单位集.Count; i++)
 		{
 			Data_单位主属性Dw component = obj单位集[i].GetComponent<Data_单位主属性Dw>();
-			bool flag = this.目标判断(component);
-			if (flag)
+			if (this.目标判断(component))
 			{
 				this.Data.当前目标 = obj单位集[i];
 			}
@@ -390,8 +349,7 @@ public class AI_异龙Yl : MonoBehaviour
 	private bool 目标判断(Data_单位主属性Dw data)
 	{
 		bool result = false;
-		bool flag = data.生命值 > 0f;
-		if (flag)
+		if (data.生命值 > 0f)
 		{
 			result = true;
 		}
@@ -401,14 +359,12 @@ public class AI_异龙Yl : MonoBehaviour
 		}
 		// Units of the same side count as targets only while 状态_迷惑 is positive, and a unit never
 		// picks itself.
-		bool flag2 = (data.阵营 != this.Data.阵营 || this.Data.状态_迷惑 > 0f) && data != this.Data;
-		if (!flag2)
+		if ((data.阵营 == this.Data.阵营 && this.Data.状态_迷惑 <= 0f) || data == this.Data)
 		{
 			return false;
 		}
 		result = true;
-		bool flag4 = data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行;
-		if (flag4)
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
 		{
 			result = true;
 		}
@@ -416,40 +372,33 @@ public class AI_异龙Yl : MonoBehaviour
 		{
 			return false;
 		}
-		bool flag6 = Vector2.Distance(base.transform.position, data.transform.position) < this.Data.视野 + data.x碰撞体积;
-		if (flag6)
+		if (Vector2.Distance(base.transform.position, data.transform.position) < this.Data.视野 + data.x碰撞体积)
 		{
 			result = true;
-			bool flag7 = this.Data.当前目标 == null;
-			if (flag7)
+			if (this.Data.当前目标 == null)
 			{
 				result = true;
 			}
 			else
 			{
 				Data_单位主属性Dw component = this.Data.当前目标.GetComponent<Data_单位主属性Dw>();
-				bool flag8 = data.gameObject != this.Data.当前目标;
-				if (flag8)
+				if (data.gameObject != this.Data.当前目标)
 				{
 					// Once locked on an anti-air unit, this unit will not switch to a target that
 					// is not anti-air.
-					bool flag9 = !data.类型_防空单位 && component.类型_防空单位;
-					if (flag9)
+					if (!data.类型_防空单位 && component.类型_防空单位)
 					{
 						return false;
 					}
-					bool flag10 = data.类型_防空单位 == component.类型_防空单位;
-					if (flag10)
+					if (data.类型_防空单位 == component.类型_防空单位)
 					{
 						// Switching is blocked while the current target is within both bodies'
 						// x碰撞体积 plus 1 of this unit.
-						bool flag11 = Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) > this.Data.x碰撞体积 + component.x碰撞体积 + 1f;
-						if (!flag11)
+						if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.Data.x碰撞体积 + component.x碰撞体积 + 1f)
 						{
 							return false;
 						}
-						bool flag12 = Vector2.Distance(base.transform.position, data.transform.position) <= this.Data.x碰撞体积 + data.x碰撞体积 + 1f;
-						if (flag12)
+						if (Vector2.Distance(base.transform.position, data.transform.position) <= this.Data.x碰撞体积 + data.x碰撞体积 + 1f)
 						{
 							result = true;
 						}
@@ -458,8 +407,7 @@ public class AI_异龙Yl : MonoBehaviour
 							// A taunt range of 嘲讽范围 counts as that much less distance; for
 							// example, at 10 with taunt 4 the unit scores 6 and wins over a
 							// current target at 7 with no taunt.
-							bool flag13 = Vector2.Distance(base.transform.position, data.transform.position) - data.嘲讽范围 >= Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) - this.Data.当前目标.GetComponent<Data_单位主属性Dw>().嘲讽范围;
-							if (!flag13)
+							if (Vector2.Distance(base.transform.position, data.transform.position) - data.嘲讽范围 < Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) - this.Data.当前目标.GetComponent<Data_单位主属性Dw>().嘲讽范围)
 							{
 								result = true;
 							}
@@ -490,8 +438,7 @@ public class AI_异龙Yl : MonoBehaviour
 
 	private void 动画事件响应(string type, EventObject obj)
 	{
-		bool flag = obj.name == "ATTACK";
-		if (flag)
+		if (obj.name == "ATTACK")
 		{
 			输出.输出_音效(this.音效_射击[UnityEngine.Random.Range(0, this.音效_射击.Count)]);
 			this.攻击间隔 = 0f;
@@ -516,18 +463,15 @@ public class AI_异龙Yl : MonoBehaviour
 			// example, a gap of 2 over 8 units gives 2 / 0.5 = 4.
 			component.高度速度 = (this.目标高度 - component.高度) / (Vector2.Distance(component.transform.position, this.目标位置) / component.移动速度);
 		}
-		bool flag2 = obj.name == "ATTACK_END";
-		if (flag2)
+		if (obj.name == "ATTACK_END")
 		{
 			this.Data.当前动画 = "stand";
 		}
-		bool flag3 = obj.name == "HIT_END";
-		if (flag3)
+		if (obj.name == "HIT_END")
 		{
 			this.Data.当前动画 = "stand";
 		}
-		bool flag4 = obj.name == "DEATH";
-		if (flag4)
+		if (obj.name == "DEATH")
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

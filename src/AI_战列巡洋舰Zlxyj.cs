@@ -57,8 +57,7 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 		data_战斗管理器Zd.Obj单位集.Add(base.gameObject);
 		base.InvokeRepeating("检测目标", data_战斗管理器Zd.单位检测时间点, Find.Get战斗管理器().单位检测时间间隔);
 		data_战斗管理器Zd.单位检测时间点 += Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
-		bool flag = data_战斗管理器Zd.单位检测时间点 > 3f;
-		if (flag)
+		if (data_战斗管理器Zd.单位检测时间点 > 3f)
 		{
 			data_战斗管理器Zd.单位检测时间点 = 0f;
 		}
@@ -80,8 +79,7 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 	{
 		this.检测生命值();
 		this.动画();
-		bool flag = this.Data.生命值 > 0f;
-		if (flag)
+		if (this.Data.生命值 > 0f)
 		{
 			this.行动();
 			this.攻击();
@@ -90,31 +88,25 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 
 	private void 动画()
 	{
-		bool flag = this.Data.当前动画 != this.播放动画;
-		if (flag)
+		if (this.Data.当前动画 != this.播放动画)
 		{
 			this.播放动画 = this.Data.当前动画;
 			int num = 0;
-			string a = this.播放动画;
-			bool flag2 = a == "walk";
-			if (flag2)
+			if (this.播放动画 == "walk")
 			{
 				num = UnityEngine.Random.Range(0, 1);
 			}
 			this.Data.Arm.animation.FadeIn(this.播放动画 + num, -1f, -1, 0, null, AnimationFadeOutMode.SameLayerAndGroup);
 		}
-		bool flag3 = this.播放动画 == "attack";
-		if (flag3)
+		if (this.播放动画 == "attack")
 		{
 			this.Data.Arm.animation.timeScale = this.Data.动画速度_全局 * this.Data.动画速度_攻击 * UnityEngine.Random.Range(0.85f, 1.15f);
 		}
-		bool flag4 = this.播放动画 == "stand" || this.播放动画 == "walk";
-		if (flag4)
+		if (this.播放动画 == "stand" || this.播放动画 == "walk")
 		{
 			this.Data.Arm.animation.timeScale = this.Data.动画速度_全局 * this.Data.动画速度_移动 * UnityEngine.Random.Range(0.85f, 1.15f);
 		}
-		bool flag5 = this.播放动画 == "death" || this.播放动画 == "hit" || this.播放动画 == "bighit";
-		if (flag5)
+		if (this.播放动画 == "death" || this.播放动画 == "hit" || this.播放动画 == "bighit")
 		{
 			this.Data.Arm.animation.timeScale = this.Data.动画速度_全局 * UnityEngine.Random.Range(0.85f, 1.15f);
 		}
@@ -122,32 +114,26 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 
 	private void 检测生命值()
 	{
-		bool flag = this.Data.生命值 < 0f;
-		if (flag)
+		if (this.Data.生命值 < 0f)
 		{
 			this.Data.生命值 = 0f;
 		}
-		bool flag2 = this.Data.生命值 > this.Data.生命值_上限;
-		if (flag2)
+		if (this.Data.生命值 > this.Data.生命值_上限)
 		{
 			this.Data.生命值 = this.Data.生命值_上限;
 		}
-		bool flag3 = this.Data.生命值 <= 0f;
-		if (flag3)
+		if (this.Data.生命值 <= 0f)
 		{
 			this.降落速度 += 10f * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
-			bool flag4 = this.Data.高度 > 0f;
-			if (flag4)
+			if (this.Data.高度 > 0f)
 			{
 				this.Data.高度 -= this.降落速度 * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
 			}
-			bool flag5 = this.Data.高度 < 0f;
-			if (flag5)
+			if (this.Data.高度 < 0f)
 			{
 				this.Data.高度 = 0f;
 			}
-			bool flag6 = this.Data.当前动画 != "death";
-			if (flag6)
+			if (this.Data.当前动画 != "death")
 			{
 				base.transform.GetComponent<Collider2D>().enabled = false;
 				// Unlike the flying unit, the death sound plays on the DEATH_SY animation event
@@ -161,32 +147,26 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 	{
 		this.Data.Data_Rig.mass = this.Data.质量;
 		this.Data.Data_Rig.drag = this.Data.质量 * 0.5f;
-		bool flag = this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit" && this.Data.当前动画 != "redy";
-		if (flag)
+		if (this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit" && this.Data.当前动画 != "redy")
 		{
-			bool flag2 = this.Data.单位行动模式 == 单位属性_行动模式.前进 && this.Data.当前目标 == null;
-			if (flag2)
+			if (this.Data.单位行动模式 == 单位属性_行动模式.前进 && this.Data.当前目标 == null)
 			{
 				this.移动方向 = new Vector2(this.Data.前进方向, 0f).normalized;
 				this.Data.当前动画 = "walk";
 			}
-			bool flag3 = this.Data.单位行动模式 != 单位属性_行动模式.坚守 && this.Data.当前目标 != null;
-			if (flag3)
+			if (this.Data.单位行动模式 != 单位属性_行动模式.坚守 && this.Data.当前目标 != null)
 			{
 				this.移动方向 = (this.Data.当前目标.transform.position - base.transform.position).normalized;
 				// It keeps moving until it is within half its attack range plus the target's
 				// x碰撞体积, closer than it needs to be to fire.
-				bool flag4 = Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) > this.攻击范围 * 0.5f + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积;
-				if (flag4)
+				if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) > this.攻击范围 * 0.5f + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积)
 				{
 					this.Data.当前动画 = "walk";
 				}
 			}
-			bool flag5 = this.Data.单位行动模式 == 单位属性_行动模式.待命 && this.Data.当前目标 == null && this.Data.当前动画 != "attack" && this.Data.当前动画 != "redy";
-			if (flag5)
+			if (this.Data.单位行动模式 == 单位属性_行动模式.待命 && this.Data.当前目标 == null && this.Data.当前动画 != "attack" && this.Data.当前动画 != "redy")
 			{
-				bool flag6 = Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f;
-				if (flag6)
+				if (Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f)
 				{
 					this.移动方向 = (this.Data.待命点 - (Vector2)base.transform.position).normalized;
 					this.Data.当前动画 = "walk";
@@ -197,11 +177,9 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 					this.Data.当前动画 = "stand";
 				}
 			}
-			bool flag7 = this.Data.单位行动模式 == 单位属性_行动模式.坚守 && this.Data.当前动画 != "attack" && this.Data.当前动画 != "redy";
-			if (flag7)
+			if (this.Data.单位行动模式 == 单位属性_行动模式.坚守 && this.Data.当前动画 != "attack" && this.Data.当前动画 != "redy")
 			{
-				bool flag8 = Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f;
-				if (flag8)
+				if (Vector2.Distance(base.transform.position, this.Data.待命点) > 0.1f)
 				{
 					this.移动方向 = (this.Data.待命点 - (Vector2)base.transform.position).normalized;
 					this.Data.当前动画 = "walk";
@@ -212,16 +190,13 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 					this.Data.当前动画 = "stand";
 				}
 			}
-			bool flag9 = this.Data.当前动画 == "walk";
-			if (flag9)
+			if (this.Data.当前动画 == "walk")
 			{
 				this.Data.Data_Rig.AddForce(this.移动方向 * this.移动速度 * this.Data.动画速度_全局 * this.Data.动画速度_移动 * this.Data.Data_Rig.mass * this.Data.Data_Rig.drag * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度);
 			}
-			bool flag10 = this.Data.当前动画 == "stand" || this.Data.当前动画 == "walk" || this.Data.当前动画 == "redy";
-			if (flag10)
+			if (this.Data.当前动画 == "stand" || this.Data.当前动画 == "walk" || this.Data.当前动画 == "redy")
 			{
-				bool flag11 = this.移动方向.x > 0f;
-				if (flag11)
+				if (this.移动方向.x > 0f)
 				{
 					this.Data.Arm.armature.flipX = false;
 					this.Data.显示方向 = 1f;
@@ -233,11 +208,9 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 					this.Data.显示方向 = -1f;
 				}
 			}
-			bool flag12 = this.Data.当前目标 != null && this.Data.当前动画 == "attack";
-			if (flag12)
+			if (this.Data.当前目标 != null && this.Data.当前动画 == "attack")
 			{
-				bool flag13 = this.Data.当前目标.transform.position.x > base.transform.position.x;
-				if (flag13)
+				if (this.Data.当前目标.transform.position.x > base.transform.position.x)
 				{
 					this.Data.Arm.armature.flipX = false;
 					this.Data.显示方向 = 1f;
@@ -253,11 +226,9 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 
 	private void 攻击()
 	{
-		bool flag = this.Data.当前目标 == null || this.Data.当前动画 == "hit" || this.Data.当前动画 == "bighit" || this.Data.当前动画 == "redy";
-		if (!flag)
+		if (this.Data.当前目标 != null && this.Data.当前动画 != "hit" && this.Data.当前动画 != "bighit" && this.Data.当前动画 != "redy")
 		{
-			bool flag2 = !this.目标判断(this.Data.当前目标.GetComponent<Data_单位主属性Dw>());
-			if (flag2)
+			if (!this.目标判断(this.Data.当前目标.GetComponent<Data_单位主属性Dw>()))
 			{
 				this.Data.当前目标 = null;
 				this.检测目标();
@@ -267,16 +238,13 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 				this.攻击方向 = ((Vector2)this.Data.当前目标.transform.position - new Vector2(base.transform.position.x + this.Data.显示方向 * 1f, base.transform.position.y)).normalized;
 				this.目标位置 = this.Data.当前目标.transform.position;
 				this.目标高度 = this.Data.当前目标.GetComponent<Data_单位主属性Dw>().高度;
-				bool flag3 = this.攻击间隔 < this.攻击间隔_上限;
-				if (flag3)
+				if (this.攻击间隔 < this.攻击间隔_上限)
 				{
 					this.攻击间隔 += this.Data.动画速度_全局 * this.Data.动画速度_攻击 * Time.deltaTime * Find.Get战斗管理器().TIME游戏速度;
 				}
-				bool flag4 = Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.攻击范围 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积;
-				if (flag4)
+				if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.攻击范围 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积)
 				{
-					bool flag5 = this.攻击间隔 >= this.攻击间隔_上限;
-					if (flag5)
+					if (this.攻击间隔 >= this.攻击间隔_上限)
 					{
 						this.Data.当前动画 = "attack";
 						输出.输出_音效(this.音效_射击[UnityEngine.Random.Range(0, this.音效_射击.Count)]);
@@ -305,8 +273,7 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 					}
 					else
 					{
-						bool flag6 = this.Data.当前动画 != "stand" && this.Data.当前动画 != "attack";
-						if (flag6)
+						if (this.Data.当前动画 != "stand" && this.Data.当前动画 != "attack")
 						{
 							this.Data.当前动画 = "stand";
 						}
@@ -322,8 +289,7 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 		for (int i = 0; i < obj单位集.Count; i++)
 		{
 			Data_单位主属性Dw component = obj单位集[i].GetComponent<Data_单位主属性Dw>();
-			bool flag = this.目标判断(component);
-			if (flag)
+			if (this.目标判断(component))
 			{
 				this.Data.当前目标 = obj单位集[i];
 			}
@@ -333,8 +299,7 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 	private bool 目标判断(Data_单位主属性Dw data)
 	{
 		bool result = false;
-		bool flag = data.生命值 > 0f;
-		if (flag)
+		if (data.生命值 > 0f)
 		{
 			result = true;
 		}
@@ -342,14 +307,12 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 		{
 			return false;
 		}
-		bool flag2 = (data.阵营 != this.Data.阵营 || this.Data.状态_迷惑 > 0f) && data != this.Data;
-		if (!flag2)
+		if ((data.阵营 == this.Data.阵营 && this.Data.状态_迷惑 <= 0f) || data == this.Data)
 		{
 			return false;
 		}
 		result = true;
-		bool flag4 = data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行;
-		if (flag4)
+		if (data.单位碰撞类型 == 单位属性_碰撞类型.地面 || data.单位碰撞类型 == 单位属性_碰撞类型.漂浮 || data.单位碰撞类型 == 单位属性_碰撞类型.飞行)
 		{
 			result = true;
 		}
@@ -357,35 +320,29 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 		{
 			return false;
 		}
-		bool flag6 = Vector2.Distance(base.transform.position, data.transform.position) < this.Data.视野 + data.x碰撞体积;
-		if (flag6)
+		if (Vector2.Distance(base.transform.position, data.transform.position) < this.Data.视野 + data.x碰撞体积)
 		{
 			result = true;
-			bool flag7 = this.Data.当前目标 == null;
-			if (flag7)
+			if (this.Data.当前目标 == null)
 			{
 				result = true;
 			}
 			else
 			{
-				bool flag8 = data.gameObject != this.Data.当前目标;
-				if (flag8)
+				if (data.gameObject != this.Data.当前目标)
 				{
 					// No anti-air check here: switching depends only on distance and taunt.
-					bool flag9 = Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) > this.Data.x碰撞体积 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 + 1f;
-					if (!flag9)
+					if (Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) <= this.Data.x碰撞体积 + this.Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 + 1f)
 					{
 						return false;
 					}
-					bool flag10 = Vector2.Distance(base.transform.position, data.transform.position) <= this.Data.x碰撞体积 + data.x碰撞体积 + 1f;
-					if (flag10)
+					if (Vector2.Distance(base.transform.position, data.transform.position) <= this.Data.x碰撞体积 + data.x碰撞体积 + 1f)
 					{
 						result = true;
 					}
 					else
 					{
-						bool flag11 = Vector2.Distance(base.transform.position, data.transform.position) - data.嘲讽范围 >= Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) - this.Data.当前目标.GetComponent<Data_单位主属性Dw>().嘲讽范围;
-						if (!flag11)
+						if (Vector2.Distance(base.transform.position, data.transform.position) - data.嘲讽范围 < Vector2.Distance(base.transform.position, this.Data.当前目标.transform.position) - this.Data.当前目标.GetComponent<Data_单位主属性Dw>().嘲讽范围)
 						{
 							result = true;
 						}
@@ -414,30 +371,25 @@ public class AI_战列巡洋舰Zlxyj : MonoBehaviour
 
 	private void 动画事件响应(string type, EventObject obj)
 	{
-		bool flag = obj.name == "REDY";
-		if (flag)
+		if (obj.name == "REDY")
 		{
 			// Only after the REDY event does the ship count as flying, so other units' 目标判断 can
 			// pick it from then on.
 			this.Data.单位碰撞类型 = 单位属性_碰撞类型.飞行;
 		}
-		bool flag2 = obj.name == "ATTACK_END";
-		if (flag2)
+		if (obj.name == "ATTACK_END")
 		{
 			this.Data.当前动画 = "stand";
 		}
-		bool flag3 = obj.name == "REDY_END";
-		if (flag3)
+		if (obj.name == "REDY_END")
 		{
 			this.Data.当前动画 = "stand";
 		}
-		bool flag4 = obj.name == "DEATH";
-		if (flag4)
+		if (obj.name == "DEATH")
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		bool flag5 = obj.name == "DEATH_SY";
-		if (flag5)
+		if (obj.name == "DEATH_SY")
 		{
 			输出.输出_音效(this.音效_死亡[UnityEngine.Random.Range(0, this.音效_死亡.Count)]);
 		}
