@@ -312,7 +312,7 @@ public class AI_冰雪茉莉Bxml : MonoBehaviour
             // The cooldown resets on the release frame, not at attack start, so the wind-up never
             // counts toward the next shot.
             攻击间隔 = 0;
-            GameObject 子弹 = Instantiate(物体_子弹, new Vector2(transform.position.x + Data.显示方向 * 1f, transform.position.y), Quaternion.identity) as GameObject;
+            GameObject 子弹 = Instantiate(物体_子弹, new Vector2(transform.position.x + Data.显示方向 * 1f, transform.position.y), Quaternion.identity);
             Data_投射物主属性Tsw data = 子弹.GetComponent<Data_投射物主属性Tsw>();
             data.攻击力 = 攻击力 * Data.状态_攻击倍率;
             data.破甲攻击力 = 破甲攻击力 * Data.状态_攻击倍率;

@@ -433,7 +433,7 @@ public class AI_利齿荚Lcj : MonoBehaviour
                         技能间隔 = 0f;
                         if (單位.高度 <= 0 && !單位.固定不动 && 單位.状态_缠绕 <= 0)
                         {
-                            var 自弦 = Instantiate(物体_缠绕, 單位.transform.position, Quaternion.identity) as GameObject;
+                            var 自弦 = Instantiate(物体_缠绕, 單位.transform.position, Quaternion.identity);
                             自弦.GetComponent<Dust利齿荚缠绕Cr>().目标 = 單位.gameObject;
                             // The root object is destroyed after 7 seconds whatever the object
                             // itself does.

@@ -346,7 +346,7 @@ public class AI_蟑螂Zl : MonoBehaviour {
             //重置攻击间隔
             攻击间隔 = 0;
             //实例化投射物
-            Data_投射物主属性Tsw kkk = ((GameObject)Instantiate(物体_子弹, new Vector2(transform.position.x + Data.显示方向 * 1.0f, transform.position.y), Quaternion.identity)).GetComponent<Data_投射物主属性Tsw>();
+            Data_投射物主属性Tsw kkk = Instantiate(物体_子弹, new Vector2(transform.position.x + Data.显示方向 * 1.0f, transform.position.y), Quaternion.identity).GetComponent<Data_投射物主属性Tsw>();
             // Projectile values are copied at release, so later buffs do not change shots already
             // in flight.
             kkk.攻击力 = 攻击力 * Data.状态_攻击倍率;

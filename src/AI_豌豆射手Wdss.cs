@@ -162,7 +162,7 @@ public class AI_豌豆射手Wdss : MonoBehaviour
 			// While attacking, facing follows the target's x rather than the move direction.
 			if (Data.当前目标 != null && Data.当前动画 == "attack")
 			{
-				if ((double)Data.当前目标.transform.position.x > (double)base.transform.position.x)
+				if (Data.当前目标.transform.position.x > base.transform.position.x)
 				{
 					Data.Arm.armature.flipX = false;
 					Data.显示方向 = 1f;
@@ -269,7 +269,7 @@ public class AI_豌豆射手Wdss : MonoBehaviour
 		{
 			return false;
 		}
-		if ((double)Vector2.Distance(base.transform.position, data.transform.position) < (double)Data.视野 + (double)data.x碰撞体积)
+		if (Vector2.Distance(base.transform.position, data.transform.position) < Data.视野 + data.x碰撞体积)
 		{
 			flag = true;
 			if (Data.当前目标 == null)
@@ -280,11 +280,11 @@ public class AI_豌豆射手Wdss : MonoBehaviour
 			{
 				// While the current target is within contact distance, the sum of both collision
 				// sizes plus 1, no other unit can replace it.
-				if ((double)Vector2.Distance(base.transform.position, Data.当前目标.transform.position) <= (double)Data.x碰撞体积 + (double)Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 + 1.0)
+				if (Vector2.Distance(base.transform.position, Data.当前目标.transform.position) <= Data.x碰撞体积 + Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 + 1f)
 				{
 					return false;
 				}
-				if ((double)Vector2.Distance(base.transform.position, data.transform.position) <= (double)Data.x碰撞体积 + (double)data.x碰撞体积 + 1.0)
+				if (Vector2.Distance(base.transform.position, data.transform.position) <= Data.x碰撞体积 + data.x碰撞体积 + 1f)
 				{
 					flag = true;
 				}
@@ -292,7 +292,7 @@ public class AI_豌豆射手Wdss : MonoBehaviour
 				{
 					// A challenger wins only if its distance minus taunt range is smaller: at 8
 					// with taunt 3 it scores 5 and beats a target at 6 with taunt 0.
-					if (!((double)Vector2.Distance(base.transform.position, data.transform.position) - (double)data.嘲讽范围 < (double)Vector2.Distance(base.transform.position, Data.当前目标.transform.position) - (double)Data.当前目标.GetComponent<Data_单位主属性Dw>().嘲讽范围))
+					if (Vector2.Distance(base.transform.position, data.transform.position) - data.嘲讽范围 >= Vector2.Distance(base.transform.position, Data.当前目标.transform.position) - Data.当前目标.GetComponent<Data_单位主属性Dw>().嘲讽范围)
 					{
 						return false;
 					}

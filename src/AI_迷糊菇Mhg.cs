@@ -134,7 +134,7 @@ public class AI_迷糊菇Mhg : MonoBehaviour
 			}
 			if (Data.当前目标 != null && Data.当前动画 == "attack")
 			{
-				if ((double)Data.当前目标.transform.position.x > (double)base.transform.position.x)
+				if (Data.当前目标.transform.position.x > base.transform.position.x)
 				{
 					Data.Arm.armature.flipX = false;
 					Data.显示方向 = 1f;
