@@ -346,30 +346,30 @@ public class AI_蟑螂Zl : MonoBehaviour {
             //重置攻击间隔
             攻击间隔 = 0;
             //实例化投射物
-            Data_投射物主属性Tsw kkk = Instantiate(物体_子弹, new Vector2(transform.position.x + Data.显示方向 * 1.0f, transform.position.y), Quaternion.identity).GetComponent<Data_投射物主属性Tsw>();
+            Data_投射物主属性Tsw 投射物 = Instantiate(物体_子弹, new Vector2(transform.position.x + Data.显示方向 * 1.0f, transform.position.y), Quaternion.identity).GetComponent<Data_投射物主属性Tsw>();
             // Projectile values are copied at release, so later buffs do not change shots already
             // in flight.
-            kkk.攻击力 = 攻击力 * Data.状态_攻击倍率;
-            kkk.破甲攻击力 = 破甲攻击力 * Data.状态_攻击倍率;
-            kkk.攻击物理类型 = 攻击物理类型;
-            kkk.攻击武器类型 = 攻击武器类型;
-            kkk.击退值 = 击退值;
-            kkk.打击值 = 打击值;
-            kkk.移动方向 = 攻击方向;
-            kkk.移动速度 = 25;
+            投射物.攻击力 = 攻击力 * Data.状态_攻击倍率;
+            投射物.破甲攻击力 = 破甲攻击力 * Data.状态_攻击倍率;
+            投射物.攻击物理类型 = 攻击物理类型;
+            投射物.攻击武器类型 = 攻击武器类型;
+            投射物.击退值 = 击退值;
+            投射物.打击值 = 打击值;
+            投射物.移动方向 = 攻击方向;
+            投射物.移动速度 = 25;
             // At speed 25 for 0.4 seconds, the projectile covers about 10 units.
-            kkk.生命周期 = 0.4f;
-            kkk.生命值_上限 = 1;
-            kkk.生命值 = 1;
-            kkk.阵营 = Data.阵营;
+            投射物.生命周期 = 0.4f;
+            投射物.生命值_上限 = 1;
+            投射物.生命值 = 1;
+            投射物.阵营 = Data.阵营;
             //高度差 计算
-            kkk.高度 = 0.4f;
-            kkk.高度方向 = (new Vector2(目标位置.x, 目标位置.y + 目标高度) 
-                            - new Vector2(kkk.transform.position.x, kkk.transform.position.y + kkk.高度)).normalized;
+            投射物.高度 = 0.4f;
+            投射物.高度方向 = (new Vector2(目标位置.x, 目标位置.y + 目标高度) 
+                            - new Vector2(投射物.transform.position.x, 投射物.transform.position.y + 投射物.高度)).normalized;
             // Height speed closes the height gap over the flight time. For example, at distance 5
             // and speed 25 the flight takes 0.2 seconds, so a target height of 1.4 from a start of
             // 0.4 gives 5 per second.
-            kkk.高度速度 = (目标高度 - kkk.高度) / (Vector2.Distance(kkk.transform.position, 目标位置) / kkk.移动速度);
+            投射物.高度速度 = (目标高度 - 投射物.高度) / (Vector2.Distance(投射物.transform.position, 目标位置) / 投射物.移动速度);
         }
         if (obj.name == "ATTACK_JZ") {
             //重置攻击间隔
@@ -379,11 +379,11 @@ public class AI_蟑螂Zl : MonoBehaviour {
                 输出.输出_伤害(Data.当前目标, gameObject, 攻击力 * Data.状态_攻击倍率, 破甲攻击力 * Data.状态_攻击倍率, 攻击物理类型, 攻击类型_武器类型.近战);
                 // One random factor from 0.25 to 4 scales both knockback and stagger, so a strong
                 // shove always comes with a strong stagger.
-                float CCC = UnityEngine.Random.Range(0.25f, 4.0f);
-                输出.输出_击退(Data.当前目标, (Data.当前目标.transform.position - transform.position).normalized, 击退值 * CCC);
+                float 随机系数 = UnityEngine.Random.Range(0.25f, 4.0f);
+                输出.输出_击退(Data.当前目标, (Data.当前目标.transform.position - transform.position).normalized, 击退值 * 随机系数);
                 输出.输出_状态(Data.当前目标, "受伤",0.2f);
                 输出.输出_音效(音效_近战[UnityEngine.Random.Range(0, 音效_近战.Count)]);
-                Data.当前目标.SendMessage("打击响应",打击值 * CCC);
+                Data.当前目标.SendMessage("打击响应",打击值 * 随机系数);
             }
         }
         if (obj.name == "ATTACK_END") {

@@ -82,16 +82,16 @@ public class AI_霸王蕉Bwj : MonoBehaviour
         if (Data.当前动画 != 播放动画)
         {
             播放动画 = Data.当前动画;
-            int aaa = 0;
+            int 动画ID = 0;
             switch (播放动画)
             {
                 // The int overload of Random.Range excludes its upper bound, so Range(0, 1) always
                 // returns 0 and the clip played is always "walk0".
-                case "walk":aaa = UnityEngine.Random.Range(0, 1);break;
+                case "walk":动画ID = UnityEngine.Random.Range(0, 1);break;
             }
             // Clip names are the state name with a numeric suffix, for example "stand0" or
             // "death0", so the armature has to contain clips named that way.
-            Data.Arm.animation.FadeIn(播放动画 + aaa.ToString(), -1f, -1, 0, null, AnimationFadeOutMode.SameLayerAndGroup);
+            Data.Arm.animation.FadeIn(播放动画 + 动画ID.ToString(), -1f, -1, 0, null, AnimationFadeOutMode.SameLayerAndGroup);
         }
         if (播放动画 == "attack" || 播放动画 == "run_attack")
         {
