@@ -361,17 +361,6 @@ public class AI_彼岸花Bah : MonoBehaviour
                             Data.当前动画 = "stand";
                         }
                     }
-                    else {
-                        // Without a live target and a live unit the beam is dropped and the unit
-                        // goes idle.
-                        if(激光 != null) {
-                            Destroy(激光);
-                            激光阶段 = 0;
-                            充能时间 = 0;
-
-                            Data.当前动画 = "stand";
-                        }
-                    }
                 }
                 else {
                     if(激光 != null) {
