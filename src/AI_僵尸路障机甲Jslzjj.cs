@@ -109,11 +109,18 @@ public class AI_僵尸路障机甲Jslzjj : MonoBehaviour
 		Data.Data_Rig.mass = Data.质量;
 		Data.Data_Rig.drag = Data.质量 * 0.5f;
 		if (Data.当前动画 != "hit" && Data.当前动画 != "bighit") {
-			// In full-autonomy mode the unit keeps walking forward even while it has a target,
-			// unless it is attacking.
-			if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前动画 != "attack") {
+			// In full-autonomy mode the unit walks forward until it has a target, unless it is
+			// attacking.
+			if (Data.单位行动模式 == 单位属性_行动模式.前进 && Data.当前目标 == null && Data.当前动画 != "attack") {
 				移动方向 = new Vector2 (Data.前进方向, 0).normalized;
 				if (Data.当前动画 != "walk") {
+					Data.当前动画 = "walk";
+				}
+			}
+			// Outside hold mode it walks toward its target until it is in reach.
+			if (Data.单位行动模式 != 单位属性_行动模式.坚守 && Data.当前目标 != null) {
+				移动方向 = (Data.当前目标.transform.position - transform.position).normalized;
+				if (Vector2.Distance (transform.position, Data.当前目标.transform.position) > 攻击范围 + Data.当前目标.GetComponent<Data_单位主属性Dw> ().x碰撞体积 && Data.当前动画 != "attack" && Data.当前动画 != "run_attack" && Data.当前动画 != "run") {
 					Data.当前动画 = "walk";
 				}
 			}

@@ -201,6 +201,18 @@ public class ChargerAndSweeperTests
         NoErrors();
     }
 
+    [Theory]
+    [InlineData(单位属性_行动模式.前进)]
+    [InlineData(单位属性_行动模式.待命)]
+    public void MechWalksUpToATargetBehindItOrBeyondItsPostAndHitsIt(单位属性_行动模式 mode)
+    {
+        var (mech, foes) = Field("僵尸路障机甲", "豌豆射手", new Vector2(-4, 1));
+        mech.单位行动模式 = mode;
+        mech.待命点 = Vector2.zero;
+        Assert.True(Until(() => foes[0].生命值 < foes[0].生命值_上限, 10));
+        NoErrors();
+    }
+
     [Fact]
     public void UshabtiHitsItsTargetAndUpToTenNearbyEnemiesWithFallingDamage()
     {
