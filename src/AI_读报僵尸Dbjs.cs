@@ -391,8 +391,7 @@ public class AI_读报僵尸Dbjs : MonoBehaviour
             {
                 if (Data.生命值 > 0 && Vector2.Distance(transform.position, Data.当前目标.transform.position) < 攻击范围 * 1.25f + Data.当前目标.GetComponent<Data_单位主属性Dw>().x碰撞体积 && 目标判断(Data.当前目标.GetComponent<Data_单位主属性Dw>()))
                 {
-                    // The attack multiplier is applied twice, so 1.5 gives 2.25 times damage.
-                    输出.输出_伤害(Data.当前目标, gameObject, 攻击力 * Data.状态_攻击倍率 * Data.状态_攻击倍率, 破甲攻击力 * Data.状态_攻击倍率 * Data.状态_攻击倍率, 攻击物理类型, 攻击武器类型);
+                    输出.输出_伤害(Data.当前目标, gameObject, 攻击力 * Data.状态_攻击倍率, 破甲攻击力 * Data.状态_攻击倍率, 攻击物理类型, 攻击武器类型);
                     // The narrower 0.5 to 2.5 spread gives less extreme knockback and impact than
                     // the other unit.
                     float 系数 = Random.Range(0.5f, 2.5f);

@@ -143,6 +143,19 @@ public class EffectMeleeUnitTests
     }
 
     [Fact]
+    public void NewspaperZombieBitesWithItsAttackMultiplierOnce()
+    {
+        var (unit, foe) = Duel("读报僵尸", "豌豆射手", 1);
+        Data_单位主属性Dw self = Dw(unit), target = Dw(foe);
+        target.护甲_物理 = 0;
+        self.状态_攻击倍率 = 1.5f;
+        self.生命值 -= 1;
+        Assert.True(Until(() => target.生命值 < target.生命值_上限, 6));
+        Assert.Equal(unit.GetComponent<AI_读报僵尸Dbjs>().攻击力 * 1.5f, Lost(target), 3);
+        NoErrors();
+    }
+
+    [Fact]
     public void NewspaperZombieOnStandbyRushesToItsPostAndStopsThere()
     {
         Scenes.Managers(1);
